@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+using BrineRex.ViewModel;
+
+namespace BrineRex.View
+{
+    /// <summary>
+    /// ChangePasswordView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ChangePasswordView
+    {
+        /// <summary>
+        /// Static and replaced by each new view, so it always refers to the newest form.
+        /// </summary>
+        public static ChangePasswordViewModel changePasswordViewModel;
+        public ChangePasswordView()
+        {
+            InitializeComponent();
+
+            changePasswordViewModel = new ChangePasswordViewModel();
+            DataContext = changePasswordViewModel;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows.Controls;
+using BrineRex.ViewModel;
+
+namespace BrineRex.View
+{
+    /// <summary>
+    /// EmptyOutBoxView.xaml 的交互逻辑
+    /// </summary>
+    public partial class EmptyOutBoxView : UserControl
+    {
+        /// <summary>
+        /// Static and overwritten by every new view, so it always points at the latest instance's
+        /// view model.
+        /// </summary>
+        public static EmptyOutBoxViewModel emptyOutBoxViewModel;
+        public EmptyOutBoxView()
+        {
+            InitializeComponent();
+            emptyOutBoxViewModel = new EmptyOutBoxViewModel();
+            this.DataContext = emptyOutBoxViewModel;
+        }
+    }
+}

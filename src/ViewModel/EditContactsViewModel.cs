@@ -1,0 +1,867 @@
+using MaterialDesignThemes.Wpf;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+using System.Linq;
+using BrineRex.Common;
+using BrineRex.Model;
+using BrineRex.DataAccess;
+using BrineRex.Helper;
+using BrineRex.View;
+
+
+namespace BrineRex.ViewModel
+{
+    public class EditContactViewModel : NotifyBase
+    {
+        public int contactID { get; set; }
+        ObservableCollection<ContactsGroupModel> _GroupList;
+
+        public ObservableCollection<ContactsGroupModel> oldGroupList;
+        public ObservableCollection<ContactsGroupModel> GroupList
+        {
+            get { return _GroupList; }
+            set
+            {
+                if(_GroupList != value)
+                {
+                    _GroupList = value;
+                    DoNotify("GroupList");
+                }
+            }
+        }
+
+        public AddContactModel addContactModel { get; set; }
+        public CommandBase EditContactCommand { get; set; }
+        public EditContactViewModel(int contactId)
+        {
+            this.contactID = contactId;
+
+            ContactModel contactInfo = LocalDataAccess.GetInstance().GetContactInfoById(contactId);
+            addContactModel = new AddContactModel {
+                Name = contactInfo.Name,
+                Phonenumber = contactInfo.Phonenumber,
+                Code = contactInfo.Code,
+                Address = contactInfo.Address,
+                Email = contactInfo.Email,
+                Company = contactInfo.Company,
+                Position = contactInfo.Position,
+                Remark = contactInfo.Remark
+            };
+            addContactModel.PropertyChanged += ReCheckSaveChanged;
+            // The list holds every group, with IsSelected marking the ones this contact already
+            // belongs to.
+            GroupList = LocalDataAccess.GetInstance().SyncContactsAndContactGroupsInfoToView(contactId);
+            // oldGroupList keeps the groups selected at load time, so the update can compare them
+            // with the groups selected on save.
+            oldGroupList = new ObservableCollection<ContactsGroupModel>();
+            foreach (ContactsGroupModel group in GroupList)
+            {
+                if (group.IsSelected)
+                {
+                    oldGroupList.Add(group);
+                }
+            }
+            EditContactCommand = new CommandBase();
+            EditContactCommand.DoExecute = DoEditContact;
+            EditContactCommand.DoCanExecute = DoCanAddContact;
+        }
+        private void ReCheckSaveChanged(object sender, EventArgs e)
+        {
+            EditContactCommand.RaiseCanExecuteChanged();
+        }
+        /// <summary>
+        /// Saving is allowed only when both name and phone number are filled in.
+        /// </summary>
+        public bool DoCanAddContact(object o)
+        {
+            if (!string.IsNullOrEmpty(addContactModel.Name) && !string.IsNullOrEmpty(addContactModel.Phonenumber))
+            {
+                return true;
+            }
+            else
+                return false;
+        }
+
+        public void DoEditContact(object o)
+        {
+
+            int result;
+
+            // Empty optional fields are stored as empty text, so null never reaches the update
+            // call.
+            if (String.IsNullOrEmpty(addContactModel.Code)) addContactModel.Code = "";
+            if (String.IsNullOrEmpty(addContactModel.Company)) addContactModel.Company = "";
+            if (String.IsNullOrEmpty(addContactModel.Position)) addContactModel.Position = "";
+            if (String.IsNullOrEmpty(addContactModel.Email)) addContactModel.Email = "";
+            if (String.IsNullOrEmpty(addContactModel.Address)) addContactModel.Address = "";
+            if (String.IsNullOrEmpty(addContactModel.Remark)) addContactModel.Remark = "";
+
+            result = LocalDataAccess.GetInstance().UpdateContactInfo(contactID, 
+                addContactModel.Name, addContactModel.Code, addContactModel.Company,
+                addContactModel.Position, addContactModel.Email,addContactModel.Address, 
+                addContactModel.Remark, addContactModel.Phonenumber);
+
+            // Group membership is saved after the contact fields, using both the current and the
+            // load-time selection.
+            LocalDataAccess.GetInstance().UpdateContactsAndContactGroupInfo(contactID, GroupList, oldGroupList);
+
+
+            // The command parameter must be a Button or the cast throws. Disabling it stops a
+            // second click from saving again before the dialog closes.
+            var btn = (Button)o;
+            btn.IsEnabled = false;
+            DialogHost.GetInstance("RootDialog").InternalClose(true);
+        }
+
+
+    }
+
+    public class EditDeviceViewModel
+    {
+        public AddDeviceModel editDeviceModel { get; set; }
+        public CommandBase EditDeviceCommand { get; set; }
+        /// <summary>
+        /// The id is static, so it holds the device of the most recently opened edit dialog.
+        /// </summary>
+        public static int DeviceID;
+        public EditDeviceViewModel(int deviceID)
+        {
+            DeviceID = deviceID;
+
+            DeviceModel deviceInfo = LocalDataAccess.GetInstance().GetDeviceInfoById(deviceID);
+            editDeviceModel = new AddDeviceModel
+            {
+                DeviceName = deviceInfo.DeviceName,
+                DeviceIP = deviceInfo.DeviceIP,
+                DevicePort = deviceInfo.DevicePort,
+                AMIUsername = deviceInfo.AMIUsername,
+                AMIPassword = deviceInfo.AMIPassword
+            };
+            editDeviceModel.PropertyChanged += ReCheckSaveChanged;
+            EditDeviceCommand = new CommandBase();
+            EditDeviceCommand.DoExecute = DoEditDevice;
+            EditDeviceCommand.DoCanExecute = DoCanAddDevice;
+        }
+        private void ReCheckSaveChanged(object sender, EventArgs e)
+        {
+            EditDeviceCommand.RaiseCanExecuteChanged();
+        }
+        public bool DoCanAddDevice(object o)
+        {
+            if (!string.IsNullOrEmpty(editDeviceModel.AMIUsername) && !string.IsNullOrEmpty(editDeviceModel.AMIPassword)
+                && !string.IsNullOrEmpty(editDeviceModel.AMIPassword) && !string.IsNullOrEmpty(editDeviceModel.DeviceIP)
+                && !string.IsNullOrEmpty(editDeviceModel.DeviceName) && !string.IsNullOrEmpty(editDeviceModel.DevicePort))
+            {
+                return true;
+            }
+            else
+                return false;
+        }
+
+        public async void DoEditDevice(object o)
+        {
+
+            int result = LocalDataAccess.GetInstance().UpdateDeviceInfo(DeviceID, editDeviceModel.DeviceName, editDeviceModel.DeviceIP,
+                editDeviceModel.DevicePort, editDeviceModel.AMIUsername, editDeviceModel.AMIPassword);
+
+            // The login request is a set of "Key: value" lines ending in a blank line. The blank
+            // line ends the message, so dropping it would leave the request unfinished.
+            string logininfo = "Action: Login" + "\r\n" +
+                            "Username: " + editDeviceModel.AMIUsername + "\r\n" +
+                            "Secret: " + editDeviceModel.AMIPassword + "\r\n" +
+                            "\r\n";
+
+            // The old client is removed and awaited before the status is set and the new client is
+            // added. This way only one client per device id exists at a time.
+            await TCPStack.TCPClientFactory.GetInstance().Removeclient(DeviceID); 
+            LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(DeviceID, "Connecting");
+            TCPStack.TCPClientFactory.GetInstance().AddClient(DeviceID, editDeviceModel.DeviceIP, editDeviceModel.DevicePort, logininfo);
+
+            DialogHost.GetInstance("RootDialog").InternalClose(true);
+        }
+    }
+    public class PhoneNumberModel : NotifyBase
+    {
+        private string phoneNumber;
+        public string PhoneNumber
+        {
+            set
+            {
+                phoneNumber = value;
+                DoNotify("PhoneNumber");
+            }
+            get
+            {
+                return phoneNumber;
+
+            }
+        }
+    }
+    public class EditRepetitiveSMSViewModel : NotifyBase
+    {
+        public int Id;
+        public CommandBase AddRepetitiveSMSCommand { get; set; }
+        public RepetitiveSMSModel repetitiveSMSModel { get; set; }
+
+        public EditRepetitiveSMSViewModel(int Id)
+        {
+            AddRepetitiveSMSCommand = new CommandBase();
+            AddRepetitiveSMSCommand.DoExecute = DoAddRepetitiveSMS;
+            AddRepetitiveSMSCommand.DoCanExecute = DoCanAddRepetitiveSMS;
+            this.Id = Id;
+            repetitiveSMSModel = new RepetitiveSMSModel();
+
+            repetitiveSMSModel = LocalDataAccess.GetInstance().GetRepetitiveSMSInfoById(this.Id);
+            repetitiveSMSModel.PropertyChanged += ReCheckSaveChanged;
+        }
+
+        private void ReCheckSaveChanged(object sender, EventArgs e)
+        {
+            AddRepetitiveSMSCommand.RaiseCanExecuteChanged();
+        }
+        /// <summary>
+        /// Saving is allowed only when both a name and content are present.
+        /// </summary>
+        public bool DoCanAddRepetitiveSMS(object o)
+        {
+            if (!string.IsNullOrEmpty(repetitiveSMSModel.Name) && !string.IsNullOrEmpty(repetitiveSMSModel.Content) )
+            {
+                return true;
+            }
+            else
+                return false;
+        }
+
+        public void DoAddRepetitiveSMS(object o)
+        {
+            // The stored record is found by the Id given to the constructor, and only its name and
+            // content are written.
+            LocalDataAccess.GetInstance().UpdateRepetitiveSMSInfo(repetitiveSMSModel.Name, repetitiveSMSModel.Content,Id);
+            DialogHost.GetInstance("RootDialog").InternalClose(true);
+        }
+    }
+    public class EmptyContactViewModel : NotifyBase
+    {
+        public StringModel ErrorMsg { get; set; }
+        public StringModel OldPassword { get; set; }
+        public CommandBase EmptyContactCommand { get; set; }
+        public string CorrectPassword;
+        public EmptyContactViewModel()
+        {
+            EmptyContactCommand = new CommandBase();
+            EmptyContactCommand.DoExecute = DoEmptyContact;
+            EmptyContactCommand.DoCanExecute = DoCanEmptyContact;
+            ErrorMsg = new StringModel();
+            OldPassword = new StringModel();
+            OldPassword.PropertyChanged += ReCheckSaveChanged;
+            CorrectPassword = LocalDataAccess.GetInstance().GetPassword();
+        }
+        private void ReCheckSaveChanged(object sender, EventArgs e)
+        {
+            EmptyContactCommand.RaiseCanExecuteChanged();
+        }
+
+        public void DoEmptyContact(object o)
+        {
+            LocalDataAccess.GetInstance().DeleteAllContactInfo();
+
+            DialogHost.GetInstance("RootDialog").InternalClose(true);
+        }
+
+        /// <summary>
+        /// Besides answering whether the command can run, this check sets the error text. An empty
+        /// entry clears the message, and only a wrong non-empty entry shows it.
+        /// </summary>
+        public bool DoCanEmptyContact(object o)
+        {
+            if (string.IsNullOrEmpty(OldPassword.Something))
+            {
+                ErrorMsg.Something = "";
+                return false;
+            }
+            else if (OldPassword.Something != CorrectPassword)
+            {
+                ErrorMsg.Something = "Incorrect Password!";
+                return false;
+            }
+            else
+            {
+                ErrorMsg.Something = "";
+                return true;
+            }
+        }
+    }
+    public class EmptyInBoxViewModel : NotifyBase
+    {
+        public StringModel ErrorMsg { get; set; }
+        public StringModel OldPassword { get; set; }
+        public CommandBase EmptyInBoxCommand { get; set; }
+        public string CorrectPassword;
+        public EmptyInBoxViewModel()
+        {
+            EmptyInBoxCommand = new CommandBase();
+            EmptyInBoxCommand.DoExecute = DoEmptyInBox;
+            EmptyInBoxCommand.DoCanExecute = DoCanEmptyInBox;
+            ErrorMsg = new StringModel();
+            OldPassword = new StringModel();
+            OldPassword.PropertyChanged += ReCheckSaveChanged;
+            CorrectPassword = LocalDataAccess.GetInstance().GetPassword();
+        }
+        private void ReCheckSaveChanged(object sender, EventArgs e)
+        {
+            EmptyInBoxCommand.RaiseCanExecuteChanged();
+        }
+
+        public void DoEmptyInBox(object o)
+        {
+            LocalDataAccess.GetInstance().DeleteAllInSMS();
+
+            DialogHost.GetInstance("RootDialog").InternalClose(true);
+        }
+
+        /// <summary>
+        /// This check works the same way as the contact check. The store is emptied only after the
+        /// entry matches the password read when the dialog opened.
+        /// </summary>
+        public bool DoCanEmptyInBox(object o)
+        {
+            if (string.IsNullOrEmpty(OldPassword.Something))
+            {
+                ErrorMsg.Something = "";
+                return false;
+            }
+            else if (OldPassword.Something != CorrectPassword)
+            {
+                ErrorMsg.Something = "Incorrect Password!";
+                return false;
+            }
+            else
+            {
+                ErrorMsg.Something = "";
+                return true;
+            }
+        }
+    }
+    public class EmptyOutBoxViewModel : NotifyBase
+    {
+        public StringModel ErrorMsg { get; set; }
+        public StringModel OldPassword { get; set; }
+        public CommandBase EmptyOutBoxCommand { get; set; }
+        public string CorrectPassword;
+        public EmptyOutBoxViewModel()
+        {
+            EmptyOutBoxCommand = new CommandBase();
+            EmptyOutBoxCommand.DoExecute = DoEmptyOutBox;
+            EmptyOutBoxCommand.DoCanExecute = DoCanEmptyOutBox;
+            ErrorMsg = new StringModel();
+            OldPassword = new StringModel();
+            OldPassword.PropertyChanged += ReCheckSaveChanged;
+            CorrectPassword = LocalDataAccess.GetInstance().GetPassword();
+        }
+        private void ReCheckSaveChanged(object sender, EventArgs e)
+        {
+            EmptyOutBoxCommand.RaiseCanExecuteChanged();
+        }
+
+        public void DoEmptyOutBox(object o)
+        {
+            LocalDataAccess.GetInstance().DeleteAllOutSMS();
+
+            DialogHost.GetInstance("RootDialog").InternalClose(true);
+        }
+
+        /// <summary>
+        /// This check works the same way as the other empty dialogs. The password is read once at
+        /// construction, so a later change is not seen by an open dialog.
+        /// </summary>
+        public bool DoCanEmptyOutBox(object o)
+        {
+
+            if (string.IsNullOrEmpty(OldPassword.Something))
+            {
+                ErrorMsg.Something = "";
+                return false;
+            }
+            else if (OldPassword.Something != CorrectPassword)
+            {
+                ErrorMsg.Something = "Incorrect Password!";
+                return false;
+            }
+            else
+            {
+                ErrorMsg.Something = "";
+                return true;
+            }
+        }
+    }
+
+    public class InBoxViewModel : NotifyBase
+    {
+        public static ChangePageModel changePagemodel { get; set; }
+        public InboxSMSModel inboxSMSModel { get; set; }
+        public static ContactSearchModel smsSearchModel { get; set; }
+        ObservableCollection<InboxSMSModel> _InSMSList;
+        public ObservableCollection<InboxSMSModel> InSMSList
+        {
+            get { return _InSMSList; }
+            set
+            {
+                if (_InSMSList != value)
+                {
+                    _InSMSList = value;
+                    DoNotify("InSMSList");
+                }
+            }
+        }
+
+        public static DateTime StartDateTime = default(DateTime);
+        public static DateTime EndDateTime = default(DateTime);
+
+        DateTime _StartDateTime;
+        public DateTime StartDate
+        {
+            get
+            {
+                return _StartDateTime;
+            }
+            set
+            {
+                if (_StartDateTime == value)
+                    return;
+
+                _StartDateTime = value;
+                // StartDateTime takes the day from StartDate and the hour, minute and second from
+                // StartTime. For example, a StartDate of today and a StartTime of 08:30:00 give
+                // today at 08:30:00. The time setter rebuilds the same value, so whichever of the
+                // two changes last decides the filter.
+                StartDateTime = new DateTime(StartDate.Year, StartDate.Month, StartDate.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
+                DoNotify("StartDate");
+            }
+        }
+
+        DateTime _EndDateTime;
+        public DateTime EndDate
+        {
+            get
+            {
+                return _EndDateTime;
+            }
+            set
+            {
+                if (_EndDateTime == value)
+                    return;
+
+                _EndDateTime = value;
+                EndDateTime = new DateTime(EndDate.Year, EndDate.Month, EndDate.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
+                DoNotify("EndDate");
+            }
+        }
+        DateTime _StartTime;
+        public DateTime StartTime
+        {
+            get
+            {
+                return _StartTime;
+            }
+            set
+            {
+                if (value == _StartDateTime)
+                    return;
+
+                _StartTime = value;
+                StartDateTime = new DateTime(StartDate.Year, StartDate.Month, StartDate.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
+                DoNotify("StartTime");
+            }
+        }
+        DateTime _EndTime;
+        public DateTime EndTime
+        {
+            get
+            {
+                return _EndTime;
+            }
+            set
+            {
+                if (value == _EndDateTime)
+                    return;
+
+                _EndTime = value;
+                EndDateTime = new DateTime(EndDate.Year, EndDate.Month, EndDate.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
+                DoNotify("EndTime");
+            }
+        }
+
+        public static string State;
+        bool _ChipIsChecked;
+        public bool ChipIsChecked
+        {
+            get
+            {
+                return _ChipIsChecked;
+            }
+            set
+            {
+                if (_ChipIsChecked == value)
+                    return;
+
+                _ChipIsChecked = value;
+
+                // The state filter sent to the query is the text "false" while the chip is
+                // checked. Otherwise it is empty, and the empty value is passed on as the filter.
+                if (_ChipIsChecked)
+                    State = "false";
+                else
+                    State = string.Empty;
+                DoNotify("ChipIsChecked");
+            }
+        }
+
+        public static string SMSPort;
+        private string _Port;
+        public string Port
+        {
+            get { return _Port; }
+            set
+            {
+                if (_Port == value)
+                    return;
+
+                _Port = value;
+                SMSPort = value;
+                DoNotify("Port");
+            }
+        }
+
+        /// <summary>
+        /// The result is true when every row is selected and false when none is. It is null when
+        /// the selection is mixed, or when the list is empty because Distinct then yields no
+        /// values.
+        /// </summary>
+        public bool? IsAllDevicesSelected
+        {
+            get
+            {
+                var selections = InSMSList.Select(item => item.IsSelected).Distinct().ToList();
+                return selections.Count == 1 ? selections.Single() : default(bool?);
+            }
+            set
+            {
+                // A null coming from the view's three-state box is ignored, so a mixed selection
+                // is never overwritten.
+                if (value.HasValue)
+                {
+                    SelectAll(value.Value, InSMSList);
+                    DoNotify("IsAllDevicesSelected");
+                }
+            }
+        }
+
+        static void SelectAll(bool select, IEnumerable<InboxSMSModel> smss)
+        {
+            foreach (InboxSMSModel sms in smss)
+            {
+                sms.IsSelected = select;
+            }
+        }
+
+        public CommandBase DeleteSMSCommand { get; set; }
+        public CommandBase OpenExportSMSWindowCommand { get; set; }
+        public CommandBase SearchSMSCommand { get; set; }
+        public CommandBase FirstPageCommand { get; set; }
+        public CommandBase PreviousPageCommand { get; set; }
+        public CommandBase NextPageCommand { get; set; }
+        public CommandBase LastPageCommand { get; set; }
+        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase ReplySMSCommand { get; set; }
+        /// <summary>
+        /// The flag is static and set last, after all commands exist, so it reports whether any
+        /// instance finished construction.
+        /// </summary>
+        public static bool IsInitialized = false;
+        public int totalNo = 0;
+        public static int totalPageNo = 1;
+        public static int currentPageNo = 1;
+        public InBoxViewModel()
+        {
+            ChipIsChecked = false;
+            StartDate = DateTime.Now;
+            EndDate = DateTime.Now;
+            // StartDate is assigned before StartTime, so StartDateTime first becomes today at
+            // 00:00:00 and is then rebuilt with this time. Only the time of day is used, so the
+            // range starts at the first second of today.
+            StartTime = DateTime.Parse("01/01/1900 00:00:00"); //Assign value for the initialization. so it gets all
+            // Together with EndDate this gives an end bound of today at 23:59:59, so the first
+            // listing covers the whole of today.
+            EndTime = DateTime.Parse("01/01/1900 23:59:59"); //Assign value for the initialization. so it gets all
+
+            smsSearchModel = new ContactSearchModel();
+            // The filters are static fields, so every instance shares the last values set.
+            // ChipIsChecked = false leaves the default unchanged and returns early, so State keeps
+            // whatever value it held before, which is null on first use. SMSPort is null until
+            // Port is assigned.
+            InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+
+            changePagemodel = new ChangePageModel();
+            // The label reads "current/total", starting at page 1.
+            changePagemodel.PageSize = "1" + "/" + totalPageNo.ToString();
+            changePagemodel.GotoPage = "1";
+            changePagemodel.TotalNo = totalNo.ToString();
+            DeleteSMSCommand = new CommandBase();
+            DeleteSMSCommand.DoExecute = DoDeleteSMS;
+            DeleteSMSCommand.DoCanExecute = o => true;
+            OpenExportSMSWindowCommand = new CommandBase();
+            OpenExportSMSWindowCommand.DoExecute = DoExportSMS;
+            OpenExportSMSWindowCommand.DoCanExecute = o => true;
+            SearchSMSCommand = new CommandBase();
+            SearchSMSCommand.DoExecute = DoSearchSMS;
+            SearchSMSCommand.DoCanExecute = o => true;
+
+            FirstPageCommand = new CommandBase();
+            FirstPageCommand.DoExecute = DoOpenFirstPage;
+            FirstPageCommand.DoCanExecute = o => true;
+            PreviousPageCommand = new CommandBase();
+            PreviousPageCommand.DoExecute = DoOpenPreviousPage;
+            PreviousPageCommand.DoCanExecute = o => true;
+            NextPageCommand = new CommandBase();
+            NextPageCommand.DoExecute = DoOpenNextPage;
+            NextPageCommand.DoCanExecute = o => true;
+            LastPageCommand = new CommandBase();
+            LastPageCommand.DoExecute = DoOpenLastPage;
+            LastPageCommand.DoCanExecute = o => true;
+            GotopPageCommand = new CommandBase();
+            GotopPageCommand.DoExecute = DoOpenGotoPage;
+            GotopPageCommand.DoCanExecute = o => true;
+            ReplySMSCommand = new CommandBase();
+            ReplySMSCommand.DoExecute = DoReplySMS;
+            ReplySMSCommand.DoCanExecute = o => true;
+
+            //Finally set the IsInitialized flag to true
+            IsInitialized = true;
+        }
+        
+        public async void DoReplySMS(object o)
+        {
+            var btn = (Button)o;
+            if (btn != null)
+            {
+                // The button's Tag carries the message id, which is converted to an int. A Tag
+                // that is not numeric throws here.
+                int smsID = Convert.ToInt32(btn.Tag);
+                var view = new ReplySMSView(smsID);
+                //show the dialog 
+                var result = await DialogHost.Show(view, "RootDialog");
+            }
+        }
+
+        public void DoDeleteSMS(object o)
+        {
+            // This branch is reached only when every row on the page is selected. A null or mixed
+            // state falls through to the per-row branch.
+            if (IsAllDevicesSelected == true)
+            {
+
+                // The page count drops by one because every row shown is deleted. The list and the
+                // page label are not reloaded here.
+                totalPageNo--;
+                string idArray = "(";
+
+                // The loop walks backwards, so the ids appear in reverse list order. Index 0
+                // closes the parenthesis, so rows with ids 3, 5 and 7 give "(7,5,3)".
+                for (int i = InSMSList.Count - 1; i >= 0; i--)
+                {
+                    if (i != 0)
+                    {
+                        idArray += InSMSList[i].Id.ToString();
+                        idArray += ",";
+                    }
+                    else
+                    {
+                        idArray += InSMSList[i].Id.ToString();
+                        idArray += ")";
+                    }
+
+
+                }
+
+                LocalDataAccess.GetInstance().DeleteSomeSelectedSMSInfo(idArray);
+
+
+
+            }
+            else
+            {
+                // Only selected rows are added, each followed by a comma. Selected ids 4 and 9, in
+                // list order, become "(9,4,", and the trailing comma is then replaced.
+                string string_id = "(";
+                for (int i = InSMSList.Count - 1; i >= 0; i--)
+                {
+                    if (InSMSList[i].IsSelected)
+                    {
+                        string_id += InSMSList[i].Id.ToString();
+                        string_id += ",";
+                    }
+                }
+
+                string id = string_id;
+                if (string_id[string_id.Length - 1] == ',')
+                {
+                    id = string_id.Substring(0, string_id.Length - 1) + ")";
+                }
+
+                // With nothing selected the text stays "(", so no delete runs.
+                if (id == "(") return;
+
+                LocalDataAccess.GetInstance().DeleteSomeSelectedSMSInfo(id);
+            }
+
+
+        }
+
+        public void DoExportSMS(object o)
+        {
+            //Open the SAVE Dialog
+            Microsoft.Win32.SaveFileDialog saveFileDialog1 = new Microsoft.Win32.SaveFileDialog();
+
+            saveFileDialog1.Title = "Only Support Export SMS";
+            saveFileDialog1.Filter = "Excel Document (*.xlsx)|*.xlsx";
+
+            // A timestamp down to the second makes the suggested file name unique per export, for
+            // example InBox followed by fourteen digits.
+            string fileName = "InBox" + DateTime.Now.ToString("yyyyMMddHHmmss");
+
+            saveFileDialog1.FileName = fileName;
+
+            bool? result = saveFileDialog1.ShowDialog();
+
+            if (result == true)
+            {
+                string fileNamePath = System.IO.Path.GetFullPath(saveFileDialog1.FileName);
+                ObservableCollection<InboxSMSModel> InSMSList = new ObservableCollection<InboxSMSModel>();
+
+                try
+                {
+
+                    // The export reads the whole inbox from storage, not just the filtered page on
+                    // screen.
+                    InSMSList = LocalDataAccess.GetInstance().SyncSMSnfoToView();
+
+                    int exportRowNo = 0;
+                    using (var workbook = new ClosedXML.Excel.XLWorkbook())
+                    {
+                        var worksheet = workbook.Worksheets.Add("sheet1");
+                        worksheet.Cell(1, 1).Value = "Port";
+                        worksheet.Cell(1, 2).Value = "State";
+                        worksheet.Cell(1, 3).Value = "Sender";
+                        worksheet.Cell(1, 4).Value = "Content";
+                        worksheet.Cell(1, 5).Value = "Receive Time";
+
+                        // Row 1 holds the headers, so data starts at row 2. exportRowNo counts
+                        // only data rows.
+                        int i = 2;
+                        foreach (var sms in InSMSList)
+                        {
+                            worksheet.Cell(i, 1).Value = sms.Port;
+                            worksheet.Cell(i, 2).Value = sms.State;
+                            worksheet.Cell(i, 3).Value = sms.Sender;
+                            worksheet.Cell(i, 4).Value = sms.Content;
+                            worksheet.Cell(i, 5).Value = sms.ReceiveDate;
+                            i++;
+                            exportRowNo++;
+                        }
+
+                        //Save the file
+                        workbook.SaveAs(fileNamePath);
+                    }
+                    string message = "Export " + exportRowNo.ToString() + " rows successfully!";
+                    new View.MessageBoxWindow(message).Show();
+                }
+                catch (Exception ex)
+                {
+                    // Any failure while reading or writing is shown in full to the user instead of
+                    // being thrown.
+                    new View.MessageBoxWindow(ex.ToString()).Show();
+                }
+
+            }
+
+
+
+        }
+        public void DoSearchSMS(object o)
+        {
+            // A new search always returns to page 1 and refreshes the total, because the old page
+            // number may not exist under the new filters.
+            InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(1, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+            currentPageNo = 1;
+            changePagemodel.TotalNo = totalNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
+        }
+        public void DoOpenFirstPage(object o)
+        {
+            InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(1, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+            currentPageNo = 1;
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
+        }
+        public void DoOpenPreviousPage(object o)
+        {
+            if (currentPageNo <= 1)
+            {
+                ;
+            }
+            else
+            {
+                // The earlier page is fetched before currentPageNo changes. totalPageNo is
+                // refreshed from the same query, so the label shows the count that query returned.
+                InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo - 1, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+                currentPageNo--;
+                changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
+            }
+
+        }
+        public void DoOpenNextPage(object o)
+        {
+
+            // Paging forward stops at the total from the last query. No request is made past it.
+            if (currentPageNo >= totalPageNo)
+            {
+                ;
+            }
+            else
+            {
+                InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo + 1, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+                currentPageNo++;
+                changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
+            }
+        }
+        public void DoOpenLastPage(object o)
+        {
+            // The last page number comes from the previous query's total. The label then shows the
+            // total returned by this fetch on both sides.
+            currentPageNo = totalPageNo;
+            InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+        }
+        public void DoOpenGotoPage(object o)
+        {
+
+            if (!string.IsNullOrEmpty(changePagemodel.GotoPage))
+            {
+                int page = 0;
+                // Text that cannot be parsed leaves page at 0, which the range check rejects.
+                int.TryParse(changePagemodel.GotoPage, out page);
+
+                // Only pages from 1 to the last known total are accepted. Other values leave the
+                // view unchanged.
+                if (page > 0 && page <= totalPageNo)
+                {
+                    currentPageNo = page;
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
+                    InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+                }
+            }
+        }
+    }
+}

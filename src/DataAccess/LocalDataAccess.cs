@@ -112,7 +112,7 @@ namespace BrineRex.DataAccess
             // Relative data source: sms.db is resolved against the process working directory, not
             // the executable folder. New = false means a missing file is not created by the
             // connection string.
-            string Conn = "Data Source =sms.db; Version = 3; New = false; Password = DB_PASSWORD_PLACEHOLDER";
+            string Conn = "Data Source =sms.db; Version = 3; New = false";
             // The connection object is built once and kept. Later calls only reopen it if its
             // state has gone back to Closed.
             if (conn == null)

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using BrineRex.DataBase;
 using BrineRex.Model;
-using BrineRex.Util;
 using BrineRex.ViewModel;
 
 namespace BrineRex.View

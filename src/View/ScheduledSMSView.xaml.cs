@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using BrineRex.DataBase;
 using BrineRex.Model;
 using BrineRex.ViewModel;
 

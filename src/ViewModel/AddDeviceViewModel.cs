@@ -3,7 +3,6 @@ using System;
 using System.Windows.Controls;
 using BrineRex.Common;
 using BrineRex.DataAccess;
-using BrineRex.Log;
 using BrineRex.Model;
 using BrineRex.View;
 

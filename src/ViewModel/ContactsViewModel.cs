@@ -11,7 +11,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Controls;
 using BrineRex.Common;
-using BrineRex.Data;
 using BrineRex.DataAccess;
 using BrineRex.Model;
 using BrineRex.View;

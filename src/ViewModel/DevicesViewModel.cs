@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
 using BrineRex.Common;
-using BrineRex.Data;
 using BrineRex.DataAccess;
 using BrineRex.Model;
 using BrineRex.TCPStack;

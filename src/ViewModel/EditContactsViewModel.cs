@@ -8,7 +8,6 @@ using System.Linq;
 using BrineRex.Common;
 using BrineRex.Model;
 using BrineRex.DataAccess;
-using BrineRex.Helper;
 using BrineRex.View;
 
 

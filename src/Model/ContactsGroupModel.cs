@@ -1,0 +1,19 @@
+namespace BrineRex.Model
+{
+    public class ContactsGroupModel : AddContactsGroupModel
+    {
+        private bool _IsSelected;
+        public bool IsSelected
+        {
+            get { return _IsSelected; }
+            set
+            {
+                if (_IsSelected == value) return;
+                _IsSelected = value;
+                DoNotify("IsSelected");
+            }
+        }
+
+        public int Members { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using BrineRex.Common;
+
+namespace BrineRex.ViewModel
+{
+    public class SettingsViewModel : NotifyBase
+    {
+    }
+}

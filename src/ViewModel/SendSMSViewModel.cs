@@ -18,5 +18,9 @@ namespace BrineRex.ViewModel
         public void ReCheckSendChanged(object sender, EventArgs e)
         {
         }
+
+        public static void SyncRepetitiveSMSList()
+        {
+        }
     }
 }

@@ -107,7 +107,7 @@ namespace BrineRex.TCPStack
                     return false;
                 }
 
-                if (TcpClientInstance.Connected) DeviceConnectStatus = "Conncted";
+                if (TcpClientInstance.Connected) DeviceConnectStatus = "Connected";
                 else return false;
 
                 // The receive thread only starts once the socket is connected.

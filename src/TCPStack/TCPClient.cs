@@ -237,6 +237,7 @@ namespace BrineRex.TCPStack
                         // login; Login then reads the stored status.
                         TCPClientFactory.GetInstance().TCPClientDictionary.TryAdd(TCPClientID, this);
                         SendSMSView.SyncSpansListFromTCPFactory();
+                        AddScheduledSMSView.SyncSpansListFromTCPFactory();
                         LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(TCPClientID, "Connected");
 
                         //开启心跳检测
@@ -253,6 +254,7 @@ namespace BrineRex.TCPStack
                             spanList.Add(span);
                         }
                         SendSMSView.SyncSpansListFromTCPFactory();
+                        AddScheduledSMSView.SyncSpansListFromTCPFactory();
                     }
                     //心跳检测
                     if (msg.Contains("Ping"))

@@ -84,6 +84,7 @@ namespace BrineRex.TCPStack
                     {
                         GetInstance().TCPClientDictionary.TryRemove(deviceId, out t);
                         SendSMSView.SyncSpansListFromTCPFactory();
+                        AddScheduledSMSView.SyncSpansListFromTCPFactory();
 
                         t.Dispose();
                     }

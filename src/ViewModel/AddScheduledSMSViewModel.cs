@@ -147,7 +147,8 @@ namespace BrineRex.ViewModel
             }
         }
 
-        public List<CountryCodeModel> countryCodeList = new List<CountryCodeModel>
+        public List<CountryCodeModel> countryCodeList = CountryCodeList;
+        public static List<CountryCodeModel> CountryCodeList = new List<CountryCodeModel>
         {
             new CountryCodeModel("null","No Use"),
             new CountryCodeModel("Custom","Custom"),

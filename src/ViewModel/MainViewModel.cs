@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using Quartz;
 using Quartz.Impl;
 using BrineRex.Common;
+using BrineRex.View;
 
 namespace BrineRex.ViewModel
 {
@@ -17,6 +20,79 @@ namespace BrineRex.ViewModel
             IScheduler started = new StdSchedulerFactory().GetScheduler().Result;
             started.Start().Wait();
             return started;
+        }
+
+        /// <summary>
+        /// Pages by name, each created on first use and then reused: several page constructors
+        /// subscribe static events or replace a static view model.
+        /// </summary>
+        private Dictionary<string, object> pages = new Dictionary<string, object>();
+
+        private object _CurrentView;
+        /// <summary>
+        /// The page shown in the main window's content area.
+        /// </summary>
+        public object CurrentView
+        {
+            get { return _CurrentView; }
+            set
+            {
+                if (_CurrentView != value)
+                {
+                    _CurrentView = value;
+                    DoNotify("CurrentView");
+                }
+            }
+        }
+
+        public CommandBase NavigateCommand { get; set; }
+
+        public MainViewModel()
+        {
+            NavigateCommand = new CommandBase();
+            NavigateCommand.DoExecute = new Action<object>(DoNavigate);
+            NavigateCommand.DoCanExecute = delegate (object o) { return true; };
+        }
+
+        /// <summary>
+        /// Shows the page named by the parameter, the CommandParameter of a side button
+        /// ("Devices", "SendSMS", ...) or "DashBoard" for the start page.
+        /// </summary>
+        public void DoNavigate(object o)
+        {
+            string name = o.ToString();
+            if (!pages.ContainsKey(name))
+            {
+                pages[name] = CreatePage(name);
+            }
+            CurrentView = pages[name];
+        }
+
+        private static object CreatePage(string name)
+        {
+            switch (name)
+            {
+                case "Devices":
+                    return new DevicesView();
+                case "SendSMS":
+                    return new SendSMSView();
+                case "ScheduledSMS":
+                    return new ScheduledSMSView();
+                case "RepetitiveSMS":
+                    return new RepetitiveSMSView();
+                case "Inbox":
+                    return new InboxView();
+                case "Outbox":
+                    return new OutboxView();
+                case "Contacts":
+                    return new ContactsView();
+                case "ContactsGroup":
+                    return new ContactsGroupView();
+                case "Settings":
+                    return new SettingsView();
+                default:
+                    return new DashBoardView();
+            }
         }
     }
 }

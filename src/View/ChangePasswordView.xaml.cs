@@ -20,5 +20,20 @@ namespace BrineRex.View
             changePasswordViewModel = new ChangePasswordViewModel();
             DataContext = changePasswordViewModel;
         }
+
+        private void PasswordBox1_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ChangePasswordViewModel)DataContext).OldPassword.Something = PasswordBox1.Password;
+        }
+
+        private void PasswordBox2_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ChangePasswordViewModel)DataContext).NewPassword1.Something = PasswordBox2.Password;
+        }
+
+        private void PasswordBox3_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ChangePasswordViewModel)DataContext).NewPassword2.Something = PasswordBox3.Password;
+        }
     }
 }

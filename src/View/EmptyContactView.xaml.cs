@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using BrineRex.ViewModel;
 
@@ -18,6 +19,11 @@ namespace BrineRex.View
             InitializeComponent();
             emptyContactViewModel = new EmptyContactViewModel();
             this.DataContext = emptyContactViewModel;
+        }
+
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((EmptyContactViewModel)DataContext).OldPassword.Something = PasswordBox.Password;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using BrineRex.ViewModel;
 
@@ -18,6 +19,11 @@ namespace BrineRex.View
             InitializeComponent();
             emptyOutBoxViewModel = new EmptyOutBoxViewModel();
             this.DataContext = emptyOutBoxViewModel;
+        }
+
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((EmptyOutBoxViewModel)DataContext).OldPassword.Something = PasswordBox.Password;
         }
     }
 }

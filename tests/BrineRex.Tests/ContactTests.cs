@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using BrineRex.DataAccess;
@@ -61,18 +62,20 @@ namespace BrineRex.Tests
             ContactsViewModel.contactSearchModel.SearchText = tag;
             contacts.DoSearchContact(null);
             Assert.Equal(new[] { tag + "Bob", tag + "5553003", tag + "5554004" }, contacts.ContactList.Select(c => c.Name));
+            Assert.Equal(new[] { "5552002", "5553003", "5554004" }, contacts.ContactList.Select(c => c.Phonenumber));
             Assert.Equal("3", ContactsViewModel.changePagemodel.TotalNo);
             ContactsViewModel.contactSearchModel.SearchText = "5552002";
             contacts.DoSearchContact(null);
             Assert.Equal(new[] { id }, contacts.ContactList.Select(c => c.Id));
 
-            // Deleting the contact also takes it out of its group.
+            // Deleting the selected contact also takes it out of its group.
+            ContactsViewModel.contactSearchModel.SearchText = tag;
+            contacts.DoSearchContact(null);
             contacts.ContactList[0].IsSelected = true;
             contacts.DoDeleteContact(null);
             Assert.Equal(0, Members(g2));
-            ContactsViewModel.contactSearchModel.SearchText = tag;
             contacts.DoSearchContact(null);
-            Assert.Equal(2, contacts.ContactList.Count);
+            Assert.Equal(new[] { tag + "5553003", tag + "5554004" }, contacts.ContactList.Select(c => c.Name));
             contacts.IsAllDevicesSelected = true;
             contacts.DoDeleteContact(null);
             contacts.DoSearchContact(null);
@@ -96,6 +99,11 @@ namespace BrineRex.Tests
             add.DoMoveToRight(add.UnSelectedContactsList.Where(c => c.Id == c1 || c.Id == c2).ToList());
             Assert.Equal(new[] { tag + "A(111)", tag + "B(222)" }, add.SelectedContactsList.Select(c => c.Name).OrderBy(n => n));
             Assert.DoesNotContain(add.UnSelectedContactsList, c => c.Id == c1);
+            // Another group shares the last page, so only the selected one goes.
+            if (db.GetAllContactGroupsInfo().Count % 9 == 0)
+            {
+                db.SaveContactGroupInfo(tag + "pad");
+            }
             (int rows, int group) = db.SaveContactGroupInfo(add.addContactsGroupModel.Name);
             Assert.Equal(1, rows);
             Assert.Equal(2, db.SaveGroupingInfo(group, add.SelectedContactsList));
@@ -118,8 +126,9 @@ namespace BrineRex.Tests
             groups.DoOpenLastPage(null);
             Assert.Equal(tag + "x", groups.ContactGroupList.Single(g => g.ID == group).Name);
             groups.ContactGroupList.Single(g => g.ID == group).IsSelected = true;
+            List<int> page = groups.ContactGroupList.Select(g => g.ID).ToList();
             groups.DoDeleteContactGroup(null);
-            Assert.DoesNotContain(db.GetAllContactGroupsInfo(), g => g.ID == group);
+            Assert.Equal(page.Where(i => i != group), db.GetAllContactGroupsInfo().Select(g => g.ID).Where(page.Contains));
             db.DeleteSomeSelectedContactInfo("(" + c1 + "," + c2 + ")");
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BrineRex.DataAccess;
 using BrineRex.ViewModel;
@@ -20,6 +21,11 @@ namespace BrineRex.Tests
             Assert.False(add.AddRepetitiveSMSCommand.CanExecute(null));
             add.repetitiveSMSModel.Content = "Hello";
             Assert.True(add.AddRepetitiveSMSCommand.CanExecute(null));
+            // Another template shares the last page, so only the selected one goes.
+            if (db.GetAllRepetitiveSMSInfo().Count % 9 == 0)
+            {
+                db.SaveRepetitiveSMSInfo(name + "pad", "pad");
+            }
             (int rows, int id) = db.SaveRepetitiveSMSInfo(add.repetitiveSMSModel.Name, add.repetitiveSMSModel.Content);
             Assert.Equal(1, rows);
 
@@ -38,8 +44,9 @@ namespace BrineRex.Tests
             Assert.Equal("Bye", list.RepetitiveSMSList.Single(t => t.ID == id).Content);
 
             list.RepetitiveSMSList.Single(t => t.ID == id).IsSelected = true;
+            List<int> page = list.RepetitiveSMSList.Select(t => t.ID).ToList();
             list.DoDeleteRepetitiveSMS(null);
-            Assert.DoesNotContain(db.GetAllRepetitiveSMSInfo(), t => t.ID == id);
+            Assert.Equal(page.Where(i => i != id), db.GetAllRepetitiveSMSInfo().Select(t => t.ID).Where(page.Contains));
         }
     }
 }

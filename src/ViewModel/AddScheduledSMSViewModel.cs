@@ -60,7 +60,7 @@ namespace BrineRex.ViewModel
             }
             set
             {
-                if (value == this._StartDateTime)
+                if (value == this._StartTime)
                 {
                     return;
                 }

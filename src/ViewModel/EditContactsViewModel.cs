@@ -467,7 +467,7 @@ namespace BrineRex.ViewModel
             }
             set
             {
-                if (value == _StartDateTime)
+                if (value == _StartTime)
                     return;
 
                 _StartTime = value;
@@ -484,7 +484,7 @@ namespace BrineRex.ViewModel
             }
             set
             {
-                if (value == _EndDateTime)
+                if (value == _EndTime)
                     return;
 
                 _EndTime = value;

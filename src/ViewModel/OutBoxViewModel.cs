@@ -102,9 +102,7 @@ namespace BrineRex.ViewModel
             get { return _StartTime; }
             set
             {
-                // This compares against the date field, not _StartTime. Setting a value equal to
-                // the current _StartTime still rebuilds StartDateTime and raises the notification.
-                if (value == _StartDateTime) return;
+                if (value == _StartTime) return;
                 _StartTime = value;
                 // Only Hour, Minute and Second of StartTime are used. Its date part (1900-01-01 in
                 // the constructor) is discarded.
@@ -119,9 +117,7 @@ namespace BrineRex.ViewModel
             get { return _EndTime; }
             set
             {
-                // This compares against the date field, not _EndTime, so an unchanged end time is
-                // not short-circuited.
-                if (value == _EndDateTime) return;
+                if (value == _EndTime) return;
                 _EndTime = value;
                 EndDateTime = new DateTime(EndDate.Year, EndDate.Month, EndDate.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
 

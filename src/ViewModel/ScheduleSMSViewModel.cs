@@ -63,9 +63,7 @@ namespace BrineRex.ViewModel
             get { return _StartTime; }
             set
             {
-                // The guard compares against _StartDateTime, not _StartTime. EndTime does the same
-                // with _EndDateTime.
-                if (value == _StartDateTime) return;
+                if (value == _StartTime) return;
                 _StartTime = value;
                 StartDateTime = new DateTime(StartDate.Year, StartDate.Month, StartDate.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
                 DoNotify("StartTime");
@@ -77,7 +75,7 @@ namespace BrineRex.ViewModel
             get { return _EndTime; }
             set
             {
-                if (value == _EndDateTime) return;
+                if (value == _EndTime) return;
                 _EndTime = value;
                 EndDateTime = new DateTime(EndDate.Year, EndDate.Month, EndDate.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
                 DoNotify("EndTime");

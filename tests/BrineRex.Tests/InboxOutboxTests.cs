@@ -89,5 +89,22 @@ namespace BrineRex.Tests
             outbox.DoSearchSMS(null);
             Assert.Equal(new[] { failed }, outbox.OutSMSList.Select(s => s.Id));
         }
+
+        [Fact]
+        public void ATypedMidnightOnThePickedDateStillMovesTheRange()
+        {
+            // A DatePicker gives the date at 00:00:00, the same value a typed 00:00:00 gives.
+            OutBoxViewModel outbox = new OutBoxViewModel();
+            outbox.StartDate = DateTime.Today;
+            outbox.StartTime = DateTime.Today.AddHours(10);
+            outbox.StartTime = DateTime.Today;
+            Assert.Equal(DateTime.Today, OutBoxViewModel.StartDateTime);
+
+            InBoxViewModel inbox = new InBoxViewModel();
+            inbox.EndDate = DateTime.Today;
+            inbox.EndTime = DateTime.Today;
+            Assert.Equal(DateTime.Today, InBoxViewModel.EndDateTime);
+            inbox.EndTime = DateTime.Today.AddDays(1).AddSeconds(-1);
+        }
     }
 }

@@ -169,7 +169,11 @@ namespace BrineRex.ViewModel
                     return;
                 }
                 this._SelectedRepetitiveSMS = value;
-                smsModel.SMSContent = value;
+                // A template list reloaded in place clears the pick (null): the text stays.
+                if (value != null)
+                {
+                    smsModel.SMSContent = value;
+                }
                 DoNotify("SelectedRepetitiveSMS");
             }
         }

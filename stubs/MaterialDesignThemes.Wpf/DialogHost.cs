@@ -59,12 +59,13 @@ namespace MaterialDesignThemes.Wpf
         }
 
         /// <summary>
-        /// The host's content, with a dimming layer above it that holds the dialog in a white card.
+        /// The host's content, disabled while a dialog is open (so the keyboard cannot reach the
+        /// page behind it), with a dimming layer above it that holds the dialog in a white card.
         /// </summary>
         private static ControlTemplate BuildTemplate()
         {
             var root = new FrameworkElementFactory(typeof(Grid));
-            root.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
+            root.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter), "HostContent"));
 
             var overlay = new FrameworkElementFactory(typeof(Border));
             overlay.SetValue(Border.BackgroundProperty, new SolidColorBrush(Color.FromArgb(0x80, 0, 0, 0)));
@@ -86,7 +87,9 @@ namespace MaterialDesignThemes.Wpf
             card.AppendChild(dialog);
             overlay.AppendChild(card);
             root.AppendChild(overlay);
-            return new ControlTemplate(typeof(DialogHost)) { VisualTree = root };
+            var template = new ControlTemplate(typeof(DialogHost)) { VisualTree = root };
+            template.Triggers.Add(new Trigger { Property = IsOpenProperty, Value = true, Setters = { new Setter(IsEnabledProperty, false, "HostContent") } });
+            return template;
         }
 
         public static DialogHost GetInstance(object dialogIdentifier)

@@ -502,6 +502,8 @@ namespace BrineRex.TCPStack
         {
             if (!disposedValue)
             {
+                // Makes repeated Dispose calls do nothing.
+                disposedValue = true;
                 if (disposing)
                 {
                 }
@@ -522,8 +524,6 @@ namespace BrineRex.TCPStack
                     }
                     _TcpClientInstance = null;
                 }
-                // Makes repeated Dispose calls do nothing.
-                disposedValue = true;
             }
         }
 

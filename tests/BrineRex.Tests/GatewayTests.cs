@@ -47,5 +47,23 @@ namespace BrineRex.Tests
             Assert.Equal("Failed", rows.Single(row => row.Sender == "5552").State);
             Assert.Equal("Successful", rows.Single(row => row.Sender == "5551").State);
         }
+
+        [Fact]
+        public void SendingToAStoppedDeviceMarksItTimeout()
+        {
+            int deviceId;
+            using (var peer = new GatewayPeer())
+            {
+                deviceId = LocalDataAccess.GetInstance().SaveDeviceInfo("stopped", "127.0.0.1", peer.Port, "admin", "admin").Item2;
+                peer.LoggedInClient(deviceId);
+                peer.Gateway.Stop();
+                string command = "Action: smscommand\r\ncommand: gsm send sms 1 5551 \"%EF%BB%BF%61\" 1\r\n\r\n";
+                TCPClientFactory.GetInstance().SendSMS(deviceId + "-1", "5551", "a", deviceId, command).Wait();
+                TCPClientFactory.GetInstance().SendSMS(deviceId + "-1", "5552", "a", deviceId, command).Wait();
+            }
+
+            Assert.Equal("Timeout", LocalDataAccess.GetInstance().GetDeviceConnectStatusById(deviceId));
+            LocalDataAccess.GetInstance().DeleteSelectedDeviceInfo(deviceId);
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Quartz;
 using Quartz.Impl;
 using BrineRex.Common;
@@ -21,12 +20,6 @@ namespace BrineRex.ViewModel
             started.Start().Wait();
             return started;
         }
-
-        /// <summary>
-        /// Pages by name, each created on first use and then reused: several page constructors
-        /// subscribe static events or replace a static view model.
-        /// </summary>
-        private Dictionary<string, object> pages = new Dictionary<string, object>();
 
         private object _CurrentView;
         /// <summary>
@@ -55,17 +48,12 @@ namespace BrineRex.ViewModel
         }
 
         /// <summary>
-        /// Shows the page named by the parameter, the CommandParameter of a side button
-        /// ("Devices", "SendSMS", ...) or "DashBoard" for the start page.
+        /// Shows a newly created page named by the parameter, the CommandParameter of a side
+        /// button ("Devices", "SendSMS", ...) or "DashBoard" for the start page.
         /// </summary>
         public void DoNavigate(object o)
         {
-            string name = o.ToString();
-            if (!pages.ContainsKey(name))
-            {
-                pages[name] = CreatePage(name);
-            }
-            CurrentView = pages[name];
+            CurrentView = CreatePage(o.ToString());
         }
 
         private static object CreatePage(string name)

@@ -193,7 +193,6 @@ namespace BrineRex.ViewModel
                     }
                 }
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfo(s);
-                // Only the delete-all path also removes the grouping rows of these groups.
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfoFromGrouping(s);
             }
             else
@@ -215,6 +214,7 @@ namespace BrineRex.ViewModel
                     s = s.Substring(0, s.Length - 1)+")";
                 }
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfo(s);
+                LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfoFromGrouping(s);
             }
             
         }

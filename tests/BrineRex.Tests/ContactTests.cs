@@ -129,6 +129,7 @@ namespace BrineRex.Tests
             List<int> page = groups.ContactGroupList.Select(g => g.ID).ToList();
             groups.DoDeleteContactGroup(null);
             Assert.Equal(page.Where(i => i != group), db.GetAllContactGroupsInfo().Select(g => g.ID).Where(page.Contains));
+            Assert.Empty(db.GetSelectedContactInfoByGroupId(group));
             db.DeleteSomeSelectedContactInfo("(" + c1 + "," + c2 + ")");
         }
     }

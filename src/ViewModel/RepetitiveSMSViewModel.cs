@@ -141,7 +141,7 @@ namespace BrineRex.ViewModel
         public async void DoOpenAddRepetitiveSMSWindow(object o)
         {
             //最多添加100条
-            if (RepetitiveSMSList.Count >= 100)
+            if (totalNo >= 100)
             {
                 var msg = "Maximimum is 100!";
                 new MessageBoxWindow(msg).Show();

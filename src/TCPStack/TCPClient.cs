@@ -444,8 +444,8 @@ namespace BrineRex.TCPStack
         }
 
         /// <summary>
-        /// A failed write marks the device Timeout and disposes this client, so callers see no
-        /// exception.
+        /// A failed write marks the device Timeout, removes this client from the factory and
+        /// disposes it, so callers see no exception.
         /// </summary>
         public void Write(string data)
         {
@@ -457,6 +457,7 @@ namespace BrineRex.TCPStack
             catch
             {
                 LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(this.TCPClientID, "Timeout");
+                TCPClientFactory.GetInstance().Removeclient(this.TCPClientID);
                 Dispose();
             }
         }

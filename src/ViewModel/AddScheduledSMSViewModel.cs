@@ -240,7 +240,8 @@ namespace BrineRex.ViewModel
             new CountryCodeModel("+327","Kazakstan +327")
         };
 
-        public List<SendRateModel> sendRateList = new List<SendRateModel>
+        public List<SendRateModel> sendRateList = SendRateList;
+        public static List<SendRateModel> SendRateList = new List<SendRateModel>
         {
             new SendRateModel(2,"2S"),
             new SendRateModel(5,"5S"),

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Quartz;
 using BrineRex.TCPStack;
@@ -14,16 +15,19 @@ namespace BrineRex.ViewModel
         public async Task Execute(IJobExecutionContext context)
         {
             JobDataMap data = context.JobDetail.JobDataMap;
-            int sendRate = data.GetInt("sendRate");
-            int deviceId = data.GetInt("deviceId");
-            string originalContent = data.GetString("originalContent");
-            string span = data.GetString("span");
-            string countryCode = data.GetString("countryCode");
-            string hexString = data.GetString("hexString");
-            string deviceAndPort = data.GetString("deviceAndPort");
             string[] numbers = data.GetString("phoneNumberList").Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+            await SendToEach(numbers, data.GetInt("sendRate"), data.GetString("countryCode"), data.GetString("span"),
+                data.GetString("hexString"), data.GetString("deviceAndPort"), data.GetString("originalContent"), data.GetInt("deviceId"));
+        }
 
-            for (int i = 0; i < numbers.Length; i++)
+        /// <summary>
+        /// Sends the message to each number in turn, with the country code in front, waiting
+        /// sendRate seconds between two numbers; the Send SMS page sends through it too.
+        /// </summary>
+        public static async Task SendToEach(IList<string> numbers, int sendRate, string countryCode, string span,
+            string hexString, string deviceAndPort, string originalContent, int deviceId)
+        {
+            for (int i = 0; i < numbers.Count; i++)
             {
                 if (i > 0)
                     await Task.Delay(TimeSpan.FromSeconds(sendRate));

@@ -35,14 +35,7 @@ namespace BrineRex.ViewModel
 
         public List<CountryCodeModel> countryCodeList = AddScheduledSMSViewModel.CountryCodeList;
 
-        public List<SendRateModel> sendRateList = new List<SendRateModel>
-        {
-            new SendRateModel(2,"2S"),
-            new SendRateModel(5,"5S"),
-            new SendRateModel(10,"10S"),
-            new SendRateModel(30,"30S"),
-            new SendRateModel(60,"60S"),
-        };
+        public List<SendRateModel> sendRateList = AddScheduledSMSViewModel.SendRateList;
 
         public CommandBase SendSMSCommand { get; set; }
         public CommandBase ResetSMSCommand { get; set; }
@@ -294,16 +287,7 @@ namespace BrineRex.ViewModel
                 hexString += "%" + smsContent.Substring(i, 2);
             }
 
-            for (int i = 0; i < selectedPhoneNumbersList.Count; i++)
-            {
-                if (i > 0)
-                {
-                    await Task.Delay(TimeSpan.FromSeconds(sendRate));
-                }
-                string receiver = countryCode + selectedPhoneNumbersList[i];
-                string smsCommand = "Action: smscommand\r\n" + "command: gsm send sms " + span[1] + " " + receiver + " \"%EF%BB%BF " + hexString + "\" 1\r\n\r\n";
-                await TCPClientFactory.GetInstance().SendSMS(deviceAndPort, receiver, orignalSMSContent, deviceId, smsCommand);
-            }
+            await ScheduledSMSSender.SendToEach(selectedPhoneNumbersList, sendRate, countryCode, span[1], hexString, deviceAndPort, orignalSMSContent, deviceId);
         }
 
         /// <summary>

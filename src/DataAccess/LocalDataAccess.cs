@@ -927,8 +927,9 @@ namespace BrineRex.DataAccess
                     id++;
                     comm = new SQLiteCommand(conn);
                     // Wrapping the inserts in one transaction makes them a single write to the
-                    // file. If an insert throws, the catch returns -1 without committing.
-                    DbTransaction transaction = conn.BeginTransaction();
+                    // file. If an insert throws, disposing the transaction rolls it back and the
+                    // catch returns -1.
+                    using DbTransaction transaction = conn.BeginTransaction();
                     int result = 0;
                     foreach (var model in contactlist)
                     {
@@ -1385,7 +1386,7 @@ namespace BrineRex.DataAccess
                     int result = comm.ExecuteNonQuery();
                     //批量插入
                     comm = new SQLiteCommand(conn);
-                    DbTransaction transaction = conn.BeginTransaction();
+                    using DbTransaction transaction = conn.BeginTransaction();
                     int successCount = 0;
                     foreach (var groupAndContact in contactIdList)
                     {
@@ -1457,7 +1458,7 @@ namespace BrineRex.DataAccess
                     int result = comm.ExecuteNonQuery();
                     //批量插入
                     comm = new SQLiteCommand(conn);
-                    DbTransaction transaction = conn.BeginTransaction();
+                    using DbTransaction transaction = conn.BeginTransaction();
                     int successCount = 0;
                     int resultCount = 0;
                     foreach (var contactGroup in contactGroupList)
@@ -1525,7 +1526,7 @@ namespace BrineRex.DataAccess
                     }
                     int result = comm.ExecuteNonQuery();
                     comm = new SQLiteCommand(conn);
-                    DbTransaction transaction = conn.BeginTransaction();
+                    using DbTransaction transaction = conn.BeginTransaction();
                     int resultCount = 0;
                     foreach (var contactGroup in contactGroupList)
                     {
@@ -2040,7 +2041,7 @@ namespace BrineRex.DataAccess
                     }
 
                     comm = new SQLiteCommand(conn);
-                    DbTransaction transaction = conn.BeginTransaction();
+                    using DbTransaction transaction = conn.BeginTransaction();
                     // Every entry in oldGroupList is decreased, whatever its IsSelected value.
                     // Callers must pass only the groups the contact was in, or the counts of other
                     // groups drop.

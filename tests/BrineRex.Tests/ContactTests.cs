@@ -56,6 +56,8 @@ namespace BrineRex.Tests
             {
                 imported.Add(new ContactModel { Name = tag + phone, Phonenumber = phone, Code = "", Company = "", Position = "", Email = "", Address = "", Remark = "" });
             }
+            // A row that fails to insert fails the whole import and leaves the next one free to run.
+            Assert.Equal(-1, db.SaveManyContactInfo(new ObservableCollection<ContactModel> { imported[0], new ContactModel { Name = tag } }));
             Assert.Equal(2, db.SaveManyContactInfo(imported));
 
             ContactsViewModel contacts = new ContactsViewModel();

@@ -2869,24 +2869,20 @@ namespace BrineRex.DataAccess
             return -2;
         }
 
-        /// <summary>
-        /// This statement targets the InBox table and raises the inbox event, the same as
-        /// UpdateInSMSState.
-        /// </summary>
         public int UpdateOutSMSState(int id)
         {
             try
             {
                 if (DBConnection())
                 {
-                    string str = "update InBox set state='true' where Id=@id";
+                    string str = "update OutBox set state='true' where Id=@id";
                     SQLiteCommand comm = new SQLiteCommand(str, conn);
                     comm.Parameters.AddWithValue("@id", id);
                     int result = comm.ExecuteNonQuery();
                     if (result >= 0)
                     {
                         //更新短信列表
-                        SqliteInSMSUpdateHandler?.Invoke();
+                        SqliteOutSMSUpdateHandler?.Invoke();
                     }
                     return result;
                 }

@@ -88,6 +88,8 @@ namespace BrineRex.Tests
             outbox.DoDeleteSMS(null);
             outbox.DoSearchSMS(null);
             Assert.Equal(new[] { failed }, outbox.OutSMSList.Select(s => s.Id));
+            Assert.Equal(1, db.UpdateOutSMSState(failed));
+            Assert.Equal("true", db.SyncOutSMSToView().Single(s => s.Id == failed).State);
         }
 
         [Fact]

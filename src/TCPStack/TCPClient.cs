@@ -104,6 +104,9 @@ namespace BrineRex.TCPStack
                 if (!success)
                 {
                     DeviceConnectStatus = "Timeout";
+                    // The pending connect is dropped, so a later call starts on a new socket.
+                    TcpClientInstance.Close();
+                    _TcpClientInstance = null;
                     return false;
                 }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using BrineRex.DataAccess;
 using BrineRex.TCPStack;
 using Xunit;
@@ -29,6 +30,23 @@ namespace BrineRex.Tests
             TCPClientFactory.GetInstance().AddClient(deviceId, "127.0.0.1", closedPort, "Action: Login\r\n\r\n").Wait();
             Assert.Equal("Timeout", LocalDataAccess.GetInstance().GetDeviceConnectStatusById(deviceId));
             LocalDataAccess.GetInstance().DeleteSelectedDeviceInfo(deviceId);
+
+            // A device whose accept queue is full lets the first Connect time out; the next one starts receiving.
+            var slow = new TcpListener(IPAddress.Loopback, 0);
+            slow.Start(0);
+            string slowPort = ((IPEndPoint)slow.LocalEndpoint).Port.ToString();
+            var queued = new TcpClient("127.0.0.1", int.Parse(slowPort));
+            var late = new TCPClient(1);
+            Assert.False(late.Connect("127.0.0.1", slowPort));
+            slow.AcceptTcpClient();
+            var received = new ManualResetEventSlim();
+            late.DataReceivedEvent += (sender, message) => received.Set();
+            Assert.True(late.Connect("127.0.0.1", slowPort));
+            slow.AcceptTcpClient().GetStream().Write(new byte[] { 10 }, 0, 1);
+            Assert.True(received.Wait(5000));
+            late.Dispose();
+            queued.Dispose();
+            slow.Stop();
         }
 
         [Fact]

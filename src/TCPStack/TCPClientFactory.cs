@@ -45,11 +45,14 @@ namespace BrineRex.TCPStack
             await Task.Run(() =>
             {
                 //如果连接正在连接中,不需要重新连接
-                foreach (int item in tryingList)
+                lock (tryingList)
                 {
-                    if (item == deviceID) return;
+                    foreach (int item in tryingList)
+                    {
+                        if (item == deviceID) return;
+                    }
+                    tryingList.Add(deviceID);
                 }
-                tryingList.Add(deviceID);
                 TCPClient t = new TCPClient(deviceID);
                 // A connected client is not added to the dictionary here; that happens when the
                 // device accepts the login.
@@ -65,7 +68,7 @@ namespace BrineRex.TCPStack
                     t.DeviceConnectStatus = "Timeout";
                 }
                 // Removed right after Login starts, since Login is not awaited here.
-                tryingList.Remove(deviceID);
+                lock (tryingList) tryingList.Remove(deviceID);
             });
         }
 

@@ -29,6 +29,7 @@ namespace BrineRex.TCPStack
         {
             Data = data;
             _encoder = StringEncoder;
+            DeviceID = deviceID;
             RecvTime = DateTime.Now;
         }
     }
@@ -196,7 +197,7 @@ namespace BrineRex.TCPStack
             if (buffer.Count > 0)
             {
                 NotifyEndTransmissionRx(TCPClientID, buffer.ToArray());
-                MessageHander(TCPClientID, StringEncoder.GetString(buffer.ToArray()));
+                MessageHander(TCPClientID, StringEncoder.GetString(buffer.ToArray())).Wait();
             }
         }
 
@@ -392,10 +393,10 @@ namespace BrineRex.TCPStack
                 try
                 {
                     string amiCommand = string.Format("ActionID: {0}\r\nAction: Ping\r\n\r\n", PingActionId);
-                    Write(amiCommand);
-                    // Cleared after sending; the receive handler sets it back when the matching
+                    // Cleared before sending; the receive handler sets it back when the matching
                     // Pong arrives.
                     PingStatus = false;
+                    Write(amiCommand);
                     var Delay = TimeSpan.FromSeconds(3);
                     await Task.Delay(Delay);
                     if (!PingStatus)

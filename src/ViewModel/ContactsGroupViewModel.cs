@@ -207,12 +207,13 @@ namespace BrineRex.ViewModel
                     }
                     
                 }
-                // The trailing comma is swapped for ")"; with no row selected, s stays "(" and is
-                // passed on unchanged.
+                // The trailing comma is swapped for ")"; with no row selected, s stays "(" and
+                // nothing is deleted.
                 if(s[s.Length-1]==',')
                 {
                     s = s.Substring(0, s.Length - 1)+")";
                 }
+                if (s == "(") return;
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfo(s);
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfoFromGrouping(s);
             }

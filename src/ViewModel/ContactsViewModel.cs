@@ -772,12 +772,13 @@ namespace BrineRex.ViewModel
 
                     }
                 }
-                // With no selected rows, the string stays "(" and is passed on unchanged.
+                // With no selected rows, the string stays "(" and nothing is deleted.
                 string tempp = phone;
                 if (phone[phone.Length - 1] == ',')
                 {
                     tempp = phone.Substring(0, phone.Length - 1) + ")";
                 }
+                if (tempp == "(") return;
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(tempp);
             }
         }

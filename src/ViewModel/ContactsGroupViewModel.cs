@@ -176,6 +176,10 @@ namespace BrineRex.ViewModel
             if(IsAllDevicesSelected == true)
             {
                 totalPageNo -= 1;
+                if (currentPageNo > 1 && currentPageNo > totalPageNo)
+                {
+                    currentPageNo -= 1;
+                }
                 string s="(";
                 // Rows are walked from last to first, so the ids come out in reverse order, and
                 // the closing bracket is added at index 0.

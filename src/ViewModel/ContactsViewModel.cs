@@ -735,6 +735,10 @@ namespace BrineRex.ViewModel
                 // The page count is reduced by one on the assumption that the whole visible page
                 // is gone.
                 totalPageNo--;
+                if (currentPageNo > 1 && currentPageNo > totalPageNo)
+                {
+                    currentPageNo--;
+                }
                 string phonel = "(";
                 // Walking backwards makes index 0 the last entry written, so it closes the list
                 // with ")" instead of ",".

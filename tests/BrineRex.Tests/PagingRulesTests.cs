@@ -47,6 +47,12 @@ namespace BrineRex.Tests
             vm.DoOpenGotoPage(null);
             Assert.Equal(1, ContactsGroupViewModel.currentPageNo);
             Assert.Equal(9, vm.ContactGroupList.Count);
+
+            // Deleting the whole last page leaves the current page on the new last page.
+            vm.DoOpenLastPage(null);
+            vm.IsAllDevicesSelected = true;
+            vm.DoDeleteContactGroup(null);
+            Assert.Equal(last - 1, ContactsGroupViewModel.currentPageNo);
             db.DeleteSomeSelectedContactGroupInfo(ids);
         }
 

@@ -131,7 +131,7 @@ namespace BrineRex.ViewModel
 
         /// <summary>
         /// Total number of contacts in the current view. It is filled by the initial load and by
-        /// search, and the add limit reads it.
+        /// search.
         /// </summary>
         public int totalNo = 0;
 
@@ -702,9 +702,8 @@ namespace BrineRex.ViewModel
 
         public async void DoOpenAddContactWindow(Object o)
         {
-            // Caps the store at 1000 contacts. totalNo is the count in the current view, so during
-            // a search it reflects the filtered total.
-            if (totalNo >= 1000)
+            // Caps the store at 1000 contacts, counted over the whole store, not the current view.
+            if (LocalDataAccess.GetInstance().GetAllContactInfo().Count >= 1000)
             {
                 String msg = "Maximimum is 1000!";
                 new MessageBoxWindow(msg).Show();

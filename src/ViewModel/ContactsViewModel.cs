@@ -397,7 +397,7 @@ namespace BrineRex.ViewModel
                 if (result == true)
                 {
                     string fileName = openFileDialog.FileName;   //选择的文件名     
-                    XLWorkbook wb = new XLWorkbook(fileName); //找到Excel
+                    using XLWorkbook wb = new XLWorkbook(fileName); //找到Excel
                     var ws = wb.Worksheet(1);  //找到第一个Sheet
                     // Columns() counts only the used columns. A sheet whose last column is blank
                     // in every row fails this check even if the layout is otherwise correct.
@@ -526,7 +526,7 @@ namespace BrineRex.ViewModel
             }
             catch (Exception ex)
             {
-                new MessageBoxWindow("Incorrect excel format!").Show();
+                new MessageBoxWindow(ex.Message).Show();
             }
 
 

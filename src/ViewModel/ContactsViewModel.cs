@@ -676,9 +676,9 @@ namespace BrineRex.ViewModel
                     else
                     {
                         currentPageNo = pageNo;
-                        changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                         ContactList = LocalDataAccess
                     .GetInstance().SearchContactInfoToView(pageNo, contactSearchModel.SearchText, out totalPageNo, out totalNo);
+                        changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                     }
 
                 }

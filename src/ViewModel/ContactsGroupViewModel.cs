@@ -145,11 +145,9 @@ namespace BrineRex.ViewModel
                     return true;
                 })
             };
-            // The page label is always built as "1/total" here, even when currentPageNo, carried
-            // over in the static field, is not 1.
             changePagemodel = new ChangePageModel
             {
-                PageSize = "1/" + totalPageNo.ToString(),
+                PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString(),
                 GotoPage = "1",
                 TotalNo = totalNo.ToString()
             };

@@ -228,7 +228,7 @@ namespace BrineRex.ViewModel
             ContactList = LocalDataAccess.GetInstance().SyncContactInfoToView(currentPageNo, out totalPageNo, out totalNo);
             changePagemodel = new ChangePageModel()
             {
-                PageSize = "1/" + totalPageNo.ToString(),
+                PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString(),
                 GotoPage = "1",
                 TotalNo = totalNo.ToString()
             };

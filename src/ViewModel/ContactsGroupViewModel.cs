@@ -145,11 +145,9 @@ namespace BrineRex.ViewModel
                     return true;
                 })
             };
-            // The page label is always built as "1/total" here, even when currentPageNo, carried
-            // over in the static field, is not 1.
             changePagemodel = new ChangePageModel
             {
-                PageSize = "1/" + totalPageNo.ToString(),
+                PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString(),
                 GotoPage = "1",
                 TotalNo = totalNo.ToString()
             };
@@ -176,6 +174,10 @@ namespace BrineRex.ViewModel
             if(IsAllDevicesSelected == true)
             {
                 totalPageNo -= 1;
+                if (currentPageNo > 1 && currentPageNo > totalPageNo)
+                {
+                    currentPageNo -= 1;
+                }
                 string s="(";
                 // Rows are walked from last to first, so the ids come out in reverse order, and
                 // the closing bracket is added at index 0.
@@ -207,12 +209,13 @@ namespace BrineRex.ViewModel
                     }
                     
                 }
-                // The trailing comma is swapped for ")"; with no row selected, s stays "(" and is
-                // passed on unchanged.
+                // The trailing comma is swapped for ")"; with no row selected, s stays "(" and
+                // nothing is deleted.
                 if(s[s.Length-1]==',')
                 {
                     s = s.Substring(0, s.Length - 1)+")";
                 }
+                if (s == "(") return;
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfo(s);
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactGroupInfoFromGrouping(s);
             }

@@ -131,7 +131,7 @@ namespace BrineRex.ViewModel
 
         /// <summary>
         /// Total number of contacts in the current view. It is filled by the initial load and by
-        /// search, and the add limit reads it.
+        /// search.
         /// </summary>
         public int totalNo = 0;
 
@@ -228,7 +228,7 @@ namespace BrineRex.ViewModel
             ContactList = LocalDataAccess.GetInstance().SyncContactInfoToView(currentPageNo, out totalPageNo, out totalNo);
             changePagemodel = new ChangePageModel()
             {
-                PageSize = "1/" + totalPageNo.ToString(),
+                PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString(),
                 GotoPage = "1",
                 TotalNo = totalNo.ToString()
             };
@@ -397,7 +397,7 @@ namespace BrineRex.ViewModel
                 if (result == true)
                 {
                     string fileName = openFileDialog.FileName;   //选择的文件名     
-                    XLWorkbook wb = new XLWorkbook(fileName); //找到Excel
+                    using XLWorkbook wb = new XLWorkbook(fileName); //找到Excel
                     var ws = wb.Worksheet(1);  //找到第一个Sheet
                     // Columns() counts only the used columns. A sheet whose last column is blank
                     // in every row fails this check even if the layout is otherwise correct.
@@ -526,7 +526,7 @@ namespace BrineRex.ViewModel
             }
             catch (Exception ex)
             {
-                new MessageBoxWindow("Incorrect excel format!").Show();
+                new MessageBoxWindow(ex.Message).Show();
             }
 
 
@@ -676,9 +676,9 @@ namespace BrineRex.ViewModel
                     else
                     {
                         currentPageNo = pageNo;
-                        changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                         ContactList = LocalDataAccess
                     .GetInstance().SearchContactInfoToView(pageNo, contactSearchModel.SearchText, out totalPageNo, out totalNo);
+                        changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                     }
 
                 }
@@ -702,9 +702,8 @@ namespace BrineRex.ViewModel
 
         public async void DoOpenAddContactWindow(Object o)
         {
-            // Caps the store at 1000 contacts. totalNo is the count in the current view, so during
-            // a search it reflects the filtered total.
-            if (totalNo >= 1000)
+            // Caps the store at 1000 contacts, counted over the whole store, not the current view.
+            if (LocalDataAccess.GetInstance().GetAllContactInfo().Count >= 1000)
             {
                 String msg = "Maximimum is 1000!";
                 new MessageBoxWindow(msg).Show();
@@ -735,6 +734,10 @@ namespace BrineRex.ViewModel
                 // The page count is reduced by one on the assumption that the whole visible page
                 // is gone.
                 totalPageNo--;
+                if (currentPageNo > 1 && currentPageNo > totalPageNo)
+                {
+                    currentPageNo--;
+                }
                 string phonel = "(";
                 // Walking backwards makes index 0 the last entry written, so it closes the list
                 // with ")" instead of ",".
@@ -772,12 +775,13 @@ namespace BrineRex.ViewModel
 
                     }
                 }
-                // With no selected rows, the string stays "(" and is passed on unchanged.
+                // With no selected rows, the string stays "(" and nothing is deleted.
                 string tempp = phone;
                 if (phone[phone.Length - 1] == ',')
                 {
                     tempp = phone.Substring(0, phone.Length - 1) + ")";
                 }
+                if (tempp == "(") return;
                 LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(tempp);
             }
         }

@@ -478,8 +478,8 @@ namespace BrineRex.ViewModel
             int.TryParse(deviceAndPortsplit[0], out deviceId);
 
             // Splitting on "(" and ")" with empty entries removed turns "Name(123)" into ["Name",
-            // "123"]. numberSplit[1] is taken as the phone number. A value with no parentheses
-            // gives one element, and indexing [1] then throws.
+            // "123"]. The last element is taken as the phone number, so an empty name or one with
+            // its own parentheses does not move it.
             string[] numberSplit = NameAndPhonenumber.Split(new string[] { "(", ")" }, StringSplitOptions.RemoveEmptyEntries);
 
             // Closes the dialog before the send is awaited, so it shuts even if the send later
@@ -504,9 +504,9 @@ namespace BrineRex.ViewModel
             // is the text inside the parentheses of NameAndPhonenumber, and the body is quoted
             // after a "%EF%BB%BF " prefix. Each part is joined without escaping, and the message
             // ends with a blank line ("\r\n\r\n").
-            string smsCommand = "Action: smscommand\r\n" + "command: gsm send sms " + deviceAndPortsplit[1] + " " + numberSplit[1] + " \"%EF%BB%BF " + hexString + "\" 1\r\n\r\n";
+            string smsCommand = "Action: smscommand\r\n" + "command: gsm send sms " + deviceAndPortsplit[1] + " " + numberSplit[numberSplit.Length - 1] + " \"%EF%BB%BF " + hexString + "\" 1\r\n\r\n";
 
-            await BrineRex.TCPStack.TCPClientFactory.GetInstance().SendSMS(deviceAndPort, numberSplit[1] ?? string.Empty, orignalSMSContent, deviceId, smsCommand);          
+            await BrineRex.TCPStack.TCPClientFactory.GetInstance().SendSMS(deviceAndPort, numberSplit[numberSplit.Length - 1] ?? string.Empty, orignalSMSContent, deviceId, smsCommand);          
         }
     }
 }

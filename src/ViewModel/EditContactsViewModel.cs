@@ -665,6 +665,7 @@ namespace BrineRex.ViewModel
                 // The page count drops by one because every row shown is deleted. The list and the
                 // page label are not reloaded here.
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
                 string idArray = "(";
 
                 // The loop walks backwards, so the ids appear in reverse list order. Index 0

@@ -273,6 +273,7 @@ namespace BrineRex.ViewModel
                 // Deleting every row on the page is treated as removing one page from the count.
                 // The list shown is not reloaded here.
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
 
                 // This builds an SQL-style list "(idN,...,id0)" from every row on the page, newest
                 // index first. For ids 5, 7, 9 it gives "(9,7,5)". An empty page never reaches

@@ -166,6 +166,7 @@ namespace BrineRex.ViewModel
                 // This assumes a full-page delete removes exactly one page. The list is not
                 // reloaded here.
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
 
                 // This produces "(idN,...,id0)" for all rows on the page, e.g. ids 2,4 give
                 // "(4,2)".

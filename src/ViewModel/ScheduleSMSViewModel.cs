@@ -208,6 +208,7 @@ namespace BrineRex.ViewModel
             if (IsAllDevicesSelected == true)
             {
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
                 string idList = "(";
                 // Builds "(idN,...,id0)" from the last row to the first. The comma is left off
                 // only before index 0. An empty list leaves "(" unclosed. For each row, the

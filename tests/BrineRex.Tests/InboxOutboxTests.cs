@@ -48,6 +48,14 @@ namespace BrineRex.Tests
             inbox.DoDeleteSMS(null);
             inbox.DoSearchSMS(null);
             Assert.Equal(new[] { hello, old }, inbox.InSMSList.Select(s => s.Id));
+            // Emptying the last of two pages steps back to page 1.
+            for (int i = 0; i < 8; i++) db.SaveInSMSInfo(port, "1004", "page", "true", DateTime.Now);
+            inbox.DoSearchSMS(null);
+            inbox.DoOpenLastPage(null);
+            inbox.IsAllDevicesSelected = true;
+            inbox.DoDeleteSMS(null);
+            Assert.Equal(1, InBoxViewModel.currentPageNo);
+            inbox.DoSearchSMS(null);
             inbox.IsAllDevicesSelected = true;
             inbox.DoDeleteSMS(null);
             inbox.DoSearchSMS(null);
@@ -88,6 +96,14 @@ namespace BrineRex.Tests
             outbox.DoDeleteSMS(null);
             outbox.DoSearchSMS(null);
             Assert.Equal(new[] { failed }, outbox.OutSMSList.Select(s => s.Id));
+
+            // Emptying the last of two pages steps back to page 1.
+            for (int i = 0; i < 9; i++) db.SaveOutSMSInfo(port, "2003", "page", "Failed");
+            outbox.DoSearchSMS(null);
+            outbox.DoOpenLastPage(null);
+            outbox.IsAllDevicesSelected = true;
+            outbox.DoDeleteSMS(null);
+            Assert.Equal(1, OutBoxViewModel.currentPageNo);
         }
 
         [Fact]

@@ -69,6 +69,16 @@ namespace BrineRex.Tests
             var keys = MainViewModel.scheduler.GetJobKeys(GroupMatcher<JobKey>.GroupEquals("SMSTask")).Result;
             Assert.DoesNotContain(keys, key => key.Name == id.ToString());
             Assert.DoesNotContain(LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(1, out _, out _), row => row.Id == id);
+
+            // With ten more rows there are two pages at least; emptying the last steps back one.
+            int[] ids = Enumerable.Range(0, 10).Select(i => LocalDataAccess.GetInstance().SaveScheduledSMSInfo("3-1", "6004", "later", "3", "2", DateTime.Now.AddHours(1)).Item2).ToArray();
+            viewModel.DoOpenFirstPage(null);
+            viewModel.DoOpenLastPage(null);
+            int last = ScheduleSMSViewModel.currentPageNo;
+            viewModel.IsAllDevicesSelected = true;
+            viewModel.DoDeleteScheduledSMS(null);
+            Assert.Equal(last - 1, ScheduleSMSViewModel.currentPageNo);
+            LocalDataAccess.GetInstance().DeleteSomeSelectedScheduledSMSInfo("(" + string.Join(",", ids) + ")");
         }
     }
 }

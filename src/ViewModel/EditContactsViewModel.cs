@@ -597,6 +597,7 @@ namespace BrineRex.ViewModel
             EndTime = DateTime.Parse("01/01/1900 23:59:59"); //Assign value for the initialization. so it gets all
 
             smsSearchModel = new ContactSearchModel();
+            currentPageNo = 1;
             // The filters are static fields, so every instance shares the last values set.
             // ChipIsChecked = false leaves the default unchanged and returns early, so State keeps
             // whatever value it held before, which is null on first use. SMSPort is null until

@@ -23,8 +23,8 @@ namespace BrineRex.ViewModel
         public List<string> StateList;
 
         /// <summary>
-        /// Paging and filter state are static, so every OutBoxViewModel instance shares them, and a
-        /// new instance starts on whatever page the last one left.
+        /// Paging and filter state are static, so every OutBoxViewModel instance shares them; a new
+        /// instance starts again on page 1.
         /// </summary>
         public static int totalPageNo = 1;
         public static int currentPageNo = 1;
@@ -218,12 +218,11 @@ namespace BrineRex.ViewModel
             EndTime = DateTime.Parse("01/01/1900 23:59:59");
 
             smsSearchModel = new ContactSearchModel();
+            currentPageNo = 1;
 
             // The first query always uses "All" rather than SelectedState, which is still null at
             // this point. SMSPort is whatever the static field last held, or null on first use.
             OutSMSList = LocalDataAccess.GetInstance().SearchOutSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, "All");
-            // The label reads "1/" even if currentPageNo was left on another page by an earlier
-            // instance.
             changePagemodel = new ChangePageModel { PageSize = "1/" + totalPageNo.ToString(), GotoPage = "1", TotalNo = totalNo.ToString() };
 
             DeleteSMSCommand = new CommandBase();

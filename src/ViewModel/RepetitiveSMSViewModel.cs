@@ -127,8 +127,7 @@ namespace BrineRex.ViewModel
             GotopPageCommand.DoCanExecute = o => true;
 
             RepetitiveSMSList = new ObservableCollection<RepetitiveSMSModel>();
-            // The list is loaded for the shared currentPageNo, which may not be 1 on a reopened
-            // view.
+            currentPageNo = 1;
             RepetitiveSMSList = LocalDataAccess.GetInstance().SyncRepetitiveSMSInfoToViewByPage(currentPageNo, out totalPageNo, out totalNo);
 
             changePagemodel = new ChangePageModel { PageSize = "1/" + totalPageNo.ToString(), GotoPage = "1", TotalNo = totalNo.ToString() };

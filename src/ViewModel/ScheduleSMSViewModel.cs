@@ -135,6 +135,7 @@ namespace BrineRex.ViewModel
             EndTime = DateTime.Parse("01/01/1900 23:59:59");
 
             ScheduledSMSList = new ObservableCollection<ScheduledSMSModel>();
+            currentPageNo = 1;
             ScheduledSMSList = LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(1, out totalPageNo, out totalNo);
 
             changePagemodel = new ChangePageModel()

@@ -97,9 +97,12 @@ namespace BrineRex.Tests
             outbox.DoSearchSMS(null);
             Assert.Equal(new[] { failed }, outbox.OutSMSList.Select(s => s.Id));
 
-            // Emptying the last of two pages steps back to page 1.
+            // A new view model starts on page 1; emptying the last of two pages steps back to 1.
             for (int i = 0; i < 9; i++) db.SaveOutSMSInfo(port, "2003", "page", "Failed");
             outbox.DoSearchSMS(null);
+            outbox.DoOpenNextPage(null);
+            outbox = new OutBoxViewModel();
+            Assert.Equal(1, OutBoxViewModel.currentPageNo);
             outbox.DoOpenLastPage(null);
             outbox.IsAllDevicesSelected = true;
             outbox.DoDeleteSMS(null);

@@ -215,7 +215,7 @@ namespace BrineRex.ViewModel
             new CountryCodeModel("+233","Ghana +233"),
             new CountryCodeModel("+350","Gibraltar +350"),
             new CountryCodeModel("+30","Greece +30"),
-            new CountryCodeModel("+1809","Grenada +1809"),
+            new CountryCodeModel("+1473","Grenada +1473"),
             new CountryCodeModel("+1671","Guam +1671"),
             new CountryCodeModel("+502","Guatemala +502"),
             new CountryCodeModel("+224","Guinea +224"),
@@ -237,7 +237,7 @@ namespace BrineRex.ViewModel
             new CountryCodeModel("+81","Japan +81"),
             new CountryCodeModel("+962","Jordan +962"),
             new CountryCodeModel("+855","Kampuchea (Cambodia) +855"),
-            new CountryCodeModel("+327","Kazakstan +327")
+            new CountryCodeModel("+7","Kazakstan +7")
         };
 
         public List<SendRateModel> sendRateList = SendRateList;

@@ -21,6 +21,7 @@ namespace BrineRex.View
         {
             InitializeComponent();
 
+            if (addScheduledSMSViewModel != null) ContactsTreeViewModel.MyPropertyChanged -= addScheduledSMSViewModel.ReCheckSendChanged;
             addScheduledSMSViewModel = new AddScheduledSMSViewModel();
 
             DataContext = addScheduledSMSViewModel;
@@ -38,8 +39,8 @@ namespace BrineRex.View
 
             addScheduledSMSViewModel.contactTree.Children = ContactsTreeViewModel.SetTree("Family");
             contactTreeView.ItemsSource = addScheduledSMSViewModel.contactTree.Children;
-            // The handler is attached to a static event, so each view built adds one more
-            // subscription on top of those already there.
+            // The handler is attached to a static event; the next view built takes it off again
+            // before it replaces the view model.
             ContactsTreeViewModel.MyPropertyChanged += addScheduledSMSViewModel.ReCheckSendChanged;
             // Clears any numbers left selected by an earlier form so this one starts with none
             // chosen.

@@ -839,11 +839,10 @@ namespace BrineRex.ViewModel
         }
         public void DoOpenLastPage(object o)
         {
-            // The last page number comes from the previous query's total. The label then shows the
-            // total returned by this fetch on both sides.
+            // The last page number comes from the previous query's total.
             currentPageNo = totalPageNo;
             InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
         public void DoOpenGotoPage(object o)
         {
@@ -859,8 +858,8 @@ namespace BrineRex.ViewModel
                 if (page > 0 && page <= totalPageNo)
                 {
                     currentPageNo = page;
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                     InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

@@ -450,8 +450,7 @@ namespace BrineRex.ViewModel
             // the requested page may be past the end.
             currentPageNo = totalPageNo;
             OutSMSList = LocalDataAccess.GetInstance().SearchOutSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, SelectedState);
-            // The label assumes the current page equals the freshly returned total.
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
 
         /// <summary>
@@ -471,11 +470,9 @@ namespace BrineRex.ViewModel
                 else
                 {
                     currentPageNo = gotoPage;
-                    // The label is set before the query refreshes totalPageNo, so it shows the old
-                    // total.
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
 
                     OutSMSList = LocalDataAccess.GetInstance().SearchOutSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, SelectedState);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

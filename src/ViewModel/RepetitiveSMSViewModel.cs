@@ -281,7 +281,7 @@ namespace BrineRex.ViewModel
             // The old total is passed as the page number, and totalPageNo is refreshed by the same
             // call.
             RepetitiveSMSList = LocalDataAccess.GetInstance().SyncRepetitiveSMSInfoToViewByPage(totalPageNo, out totalPageNo, out totalNo);
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
 
         /// <summary>
@@ -299,11 +299,9 @@ namespace BrineRex.ViewModel
                 else
                 {
                     currentPageNo = gotoPage;
-                    // The label is written before the query updates totalPageNo, so the total
-                    // shown can be stale.
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
 
                     RepetitiveSMSList = LocalDataAccess.GetInstance().SyncRepetitiveSMSInfoToViewByPage(gotoPage, out totalPageNo, out totalNo);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

@@ -295,11 +295,10 @@ namespace BrineRex.ViewModel
 
         public void DoOpenLastPage(object o)
         {
-            // The target page is taken from the totalPageNo in memory before the reload. The label
-            // shows totalPageNo for both numbers.
+            // The target page is taken from the totalPageNo in memory before the reload.
             currentPageNo = totalPageNo;
             ScheduledSMSList = LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(totalPageNo, out totalPageNo, out totalNo);
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
 
         public void DoOpenGotoPage(object o)
@@ -311,11 +310,9 @@ namespace BrineRex.ViewModel
                 // Non-numeric input parses to 0, which this range check rejects.
                 if (gotoNo > 0 && gotoNo <= totalPageNo)
                 {
-                    // The page number and label are updated before the reload, so the label uses
-                    // the page count from before the fetch.
                     currentPageNo = gotoNo;
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                     ScheduledSMSList = LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(gotoNo, out totalPageNo, out totalNo);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

@@ -597,6 +597,7 @@ namespace BrineRex.ViewModel
             EndTime = DateTime.Parse("01/01/1900 23:59:59"); //Assign value for the initialization. so it gets all
 
             smsSearchModel = new ContactSearchModel();
+            currentPageNo = 1;
             // The filters are static fields, so every instance shares the last values set.
             // ChipIsChecked = false leaves the default unchanged and returns early, so State keeps
             // whatever value it held before, which is null on first use. SMSPort is null until
@@ -665,6 +666,7 @@ namespace BrineRex.ViewModel
                 // The page count drops by one because every row shown is deleted. The list and the
                 // page label are not reloaded here.
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
                 string idArray = "(";
 
                 // The loop walks backwards, so the ids appear in reverse list order. Index 0
@@ -837,11 +839,10 @@ namespace BrineRex.ViewModel
         }
         public void DoOpenLastPage(object o)
         {
-            // The last page number comes from the previous query's total. The label then shows the
-            // total returned by this fetch on both sides.
+            // The last page number comes from the previous query's total.
             currentPageNo = totalPageNo;
             InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
         public void DoOpenGotoPage(object o)
         {
@@ -857,8 +858,8 @@ namespace BrineRex.ViewModel
                 if (page > 0 && page <= totalPageNo)
                 {
                     currentPageNo = page;
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                     InSMSList = LocalDataAccess.GetInstance().SearchInSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, State);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

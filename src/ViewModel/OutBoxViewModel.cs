@@ -23,8 +23,8 @@ namespace BrineRex.ViewModel
         public List<string> StateList;
 
         /// <summary>
-        /// Paging and filter state are static, so every OutBoxViewModel instance shares them, and a
-        /// new instance starts on whatever page the last one left.
+        /// Paging and filter state are static, so every OutBoxViewModel instance shares them; a new
+        /// instance starts again on page 1.
         /// </summary>
         public static int totalPageNo = 1;
         public static int currentPageNo = 1;
@@ -218,12 +218,11 @@ namespace BrineRex.ViewModel
             EndTime = DateTime.Parse("01/01/1900 23:59:59");
 
             smsSearchModel = new ContactSearchModel();
+            currentPageNo = 1;
 
             // The first query always uses "All" rather than SelectedState, which is still null at
             // this point. SMSPort is whatever the static field last held, or null on first use.
             OutSMSList = LocalDataAccess.GetInstance().SearchOutSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, "All");
-            // The label reads "1/" even if currentPageNo was left on another page by an earlier
-            // instance.
             changePagemodel = new ChangePageModel { PageSize = "1/" + totalPageNo.ToString(), GotoPage = "1", TotalNo = totalNo.ToString() };
 
             DeleteSMSCommand = new CommandBase();
@@ -273,6 +272,7 @@ namespace BrineRex.ViewModel
                 // Deleting every row on the page is treated as removing one page from the count.
                 // The list shown is not reloaded here.
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
 
                 // This builds an SQL-style list "(idN,...,id0)" from every row on the page, newest
                 // index first. For ids 5, 7, 9 it gives "(9,7,5)". An empty page never reaches
@@ -450,8 +450,7 @@ namespace BrineRex.ViewModel
             // the requested page may be past the end.
             currentPageNo = totalPageNo;
             OutSMSList = LocalDataAccess.GetInstance().SearchOutSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, SelectedState);
-            // The label assumes the current page equals the freshly returned total.
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
 
         /// <summary>
@@ -471,11 +470,9 @@ namespace BrineRex.ViewModel
                 else
                 {
                     currentPageNo = gotoPage;
-                    // The label is set before the query refreshes totalPageNo, so it shows the old
-                    // total.
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
 
                     OutSMSList = LocalDataAccess.GetInstance().SearchOutSMSInfoToView(currentPageNo, out totalPageNo, out totalNo, smsSearchModel.SearchText, StartDateTime, EndDateTime, SMSPort, SelectedState);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

@@ -127,8 +127,7 @@ namespace BrineRex.ViewModel
             GotopPageCommand.DoCanExecute = o => true;
 
             RepetitiveSMSList = new ObservableCollection<RepetitiveSMSModel>();
-            // The list is loaded for the shared currentPageNo, which may not be 1 on a reopened
-            // view.
+            currentPageNo = 1;
             RepetitiveSMSList = LocalDataAccess.GetInstance().SyncRepetitiveSMSInfoToViewByPage(currentPageNo, out totalPageNo, out totalNo);
 
             changePagemodel = new ChangePageModel { PageSize = "1/" + totalPageNo.ToString(), GotoPage = "1", TotalNo = totalNo.ToString() };
@@ -166,6 +165,7 @@ namespace BrineRex.ViewModel
                 // This assumes a full-page delete removes exactly one page. The list is not
                 // reloaded here.
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
 
                 // This produces "(idN,...,id0)" for all rows on the page, e.g. ids 2,4 give
                 // "(4,2)".
@@ -281,7 +281,7 @@ namespace BrineRex.ViewModel
             // The old total is passed as the page number, and totalPageNo is refreshed by the same
             // call.
             RepetitiveSMSList = LocalDataAccess.GetInstance().SyncRepetitiveSMSInfoToViewByPage(totalPageNo, out totalPageNo, out totalNo);
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
 
         /// <summary>
@@ -299,11 +299,9 @@ namespace BrineRex.ViewModel
                 else
                 {
                     currentPageNo = gotoPage;
-                    // The label is written before the query updates totalPageNo, so the total
-                    // shown can be stale.
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
 
                     RepetitiveSMSList = LocalDataAccess.GetInstance().SyncRepetitiveSMSInfoToViewByPage(gotoPage, out totalPageNo, out totalNo);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }

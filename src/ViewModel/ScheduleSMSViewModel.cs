@@ -135,6 +135,7 @@ namespace BrineRex.ViewModel
             EndTime = DateTime.Parse("01/01/1900 23:59:59");
 
             ScheduledSMSList = new ObservableCollection<ScheduledSMSModel>();
+            currentPageNo = 1;
             ScheduledSMSList = LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(1, out totalPageNo, out totalNo);
 
             changePagemodel = new ChangePageModel()
@@ -208,6 +209,7 @@ namespace BrineRex.ViewModel
             if (IsAllDevicesSelected == true)
             {
                 totalPageNo--;
+                if (currentPageNo > totalPageNo && currentPageNo > 1) currentPageNo--;
                 string idList = "(";
                 // Builds "(idN,...,id0)" from the last row to the first. The comma is left off
                 // only before index 0. An empty list leaves "(" unclosed. For each row, the
@@ -293,11 +295,10 @@ namespace BrineRex.ViewModel
 
         public void DoOpenLastPage(object o)
         {
-            // The target page is taken from the totalPageNo in memory before the reload. The label
-            // shows totalPageNo for both numbers.
+            // The target page is taken from the totalPageNo in memory before the reload.
             currentPageNo = totalPageNo;
             ScheduledSMSList = LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(totalPageNo, out totalPageNo, out totalNo);
-            changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+            changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
         }
 
         public void DoOpenGotoPage(object o)
@@ -309,11 +310,9 @@ namespace BrineRex.ViewModel
                 // Non-numeric input parses to 0, which this range check rejects.
                 if (gotoNo > 0 && gotoNo <= totalPageNo)
                 {
-                    // The page number and label are updated before the reload, so the label uses
-                    // the page count from before the fetch.
                     currentPageNo = gotoNo;
-                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                     ScheduledSMSList = LocalDataAccess.GetInstance().SyncScheduledSMSToViewByPage(gotoNo, out totalPageNo, out totalNo);
+                    changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
             }
         }
@@ -478,8 +477,8 @@ namespace BrineRex.ViewModel
             int.TryParse(deviceAndPortsplit[0], out deviceId);
 
             // Splitting on "(" and ")" with empty entries removed turns "Name(123)" into ["Name",
-            // "123"]. numberSplit[1] is taken as the phone number. A value with no parentheses
-            // gives one element, and indexing [1] then throws.
+            // "123"]. The last element is taken as the phone number, so an empty name or one with
+            // its own parentheses does not move it.
             string[] numberSplit = NameAndPhonenumber.Split(new string[] { "(", ")" }, StringSplitOptions.RemoveEmptyEntries);
 
             // Closes the dialog before the send is awaited, so it shuts even if the send later
@@ -504,9 +503,9 @@ namespace BrineRex.ViewModel
             // is the text inside the parentheses of NameAndPhonenumber, and the body is quoted
             // after a "%EF%BB%BF " prefix. Each part is joined without escaping, and the message
             // ends with a blank line ("\r\n\r\n").
-            string smsCommand = "Action: smscommand\r\n" + "command: gsm send sms " + deviceAndPortsplit[1] + " " + numberSplit[1] + " \"%EF%BB%BF " + hexString + "\" 1\r\n\r\n";
+            string smsCommand = "Action: smscommand\r\n" + "command: gsm send sms " + deviceAndPortsplit[1] + " " + numberSplit[numberSplit.Length - 1] + " \"%EF%BB%BF " + hexString + "\" 1\r\n\r\n";
 
-            await BrineRex.TCPStack.TCPClientFactory.GetInstance().SendSMS(deviceAndPort, numberSplit[1] ?? string.Empty, orignalSMSContent, deviceId, smsCommand);          
+            await BrineRex.TCPStack.TCPClientFactory.GetInstance().SendSMS(deviceAndPort, numberSplit[numberSplit.Length - 1] ?? string.Empty, orignalSMSContent, deviceId, smsCommand);          
         }
     }
 }

@@ -79,7 +79,8 @@ namespace BrineRex.ViewModel
         public ContactsGroupViewModel()
         {
             // The database query fills totalPageNo and totalNo as out values for the page it
-            // returns.
+            // returns. A new instance starts again on page 1.
+            currentPageNo = 1;
             ContactGroupList = LocalDataAccess.GetInstance().SyncContactGroupsInfoToView(currentPageNo, out totalPageNo, out totalNo);
             OpenAddGroupWindowCommand = new CommandBase()
             {
@@ -147,7 +148,7 @@ namespace BrineRex.ViewModel
             };
             changePagemodel = new ChangePageModel
             {
-                PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString(),
+                PageSize = "1/" + totalPageNo.ToString(),
                 GotoPage = "1",
                 TotalNo = totalNo.ToString()
             };

@@ -223,12 +223,13 @@ namespace BrineRex.ViewModel
             // setter, so two change notifications fire.
             ContactList = new ObservableCollection<ContactModel>();
             // Loads page currentPageNo. It also fills totalPageNo and totalNo, which the pager
-            // text below needs. Because currentPageNo is static, a second instance starts on the
-            // page last shown rather than always page 1.
+            // text below needs. currentPageNo is static, so a second instance sets it back to 1
+            // first.
+            currentPageNo = 1;
             ContactList = LocalDataAccess.GetInstance().SyncContactInfoToView(currentPageNo, out totalPageNo, out totalNo);
             changePagemodel = new ChangePageModel()
             {
-                PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString(),
+                PageSize = "1/" + totalPageNo.ToString(),
                 GotoPage = "1",
                 TotalNo = totalNo.ToString()
             };
@@ -646,10 +647,10 @@ namespace BrineRex.ViewModel
             {
                 currentPageNo = totalPageNo;
                 // The page requested is the previous totalPageNo. The out parameters may then
-                // change totalPageNo, and the label below shows the new value twice.
+                // change totalPageNo, so the label shows the page loaded over the new total.
                 ContactList = LocalDataAccess
             .GetInstance().SearchContactInfoToView(totalPageNo,contactSearchModel.SearchText, out totalPageNo, out totalNo);
-                changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
+                changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
             }
             
         }

@@ -197,7 +197,7 @@ namespace BrineRex.TCPStack
             if (buffer.Count > 0)
             {
                 NotifyEndTransmissionRx(TCPClientID, buffer.ToArray());
-                MessageHander(TCPClientID, StringEncoder.GetString(buffer.ToArray())).Wait();
+                MessageHandler(TCPClientID, StringEncoder.GetString(buffer.ToArray())).Wait();
             }
         }
 
@@ -228,7 +228,7 @@ namespace BrineRex.TCPStack
         /// <summary>
         /// Reacts to the marker text in each received batch; one batch can match several branches.
         /// </summary>
-        private async Task MessageHander(int TCPClientID, string msg)
+        private async Task MessageHandler(int TCPClientID, string msg)
         {
             await Task.Run(() =>
             {
@@ -397,8 +397,7 @@ namespace BrineRex.TCPStack
                     // Pong arrives.
                     PingStatus = false;
                     Write(amiCommand);
-                    var Delay = TimeSpan.FromSeconds(3);
-                    await Task.Delay(Delay);
+                    await Task.Delay(TimeSpan.FromSeconds(3));
                     if (!PingStatus)
                     {
                         LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(TCPClientID, "Timeout");
@@ -408,8 +407,7 @@ namespace BrineRex.TCPStack
                     }
                     // The next ping gets a new ID only after a successful reply.
                     PingActionId += 1;
-                    var Delay2 = TimeSpan.FromSeconds(57);
-                    await Task.Delay(Delay2);
+                    await Task.Delay(TimeSpan.FromSeconds(57));
 
                 }
                 catch

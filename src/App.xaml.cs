@@ -18,7 +18,7 @@ namespace BrineRex
         /// Held for the whole process lifetime so that the named mutex stays owned while this
         /// instance runs.
         /// </summary>
-        private static Mutex IMutex;
+        private static Mutex mutex;
         protected override void OnStartup(StartupEventArgs e)
         {
             try
@@ -26,8 +26,8 @@ namespace BrineRex
                 string exeName = "OnlyOne";
                 // A second launch finds the name "OnlyOne" already owned, fails the zero-timeout
                 // wait below and shuts down at once.
-                IMutex = new Mutex(true, exeName);    //如果获取初始化应用程序的互斥锁的所有权
-                if (IMutex.WaitOne(0, false))
+                mutex = new Mutex(true, exeName);    //如果获取初始化应用程序的互斥锁的所有权
+                if (mutex.WaitOne(0, false))
                 {
                     base.OnStartup(e);
                     // ShutdownMode is OnExplicitShutdown, so closing the login dialog does not end

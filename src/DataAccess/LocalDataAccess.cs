@@ -45,7 +45,7 @@ namespace BrineRex.DataAccess
         /// </summary>
         public static event SQLiteUpdateDelegate SqliteUpdateHandler;
         public static event SQLiteContactUpdateDelegate SqliteContactUpdateHandler;
-        public static event SQLiteContactUpdateDelegate SqliteContactGroupUpdateHandler;
+        public static event SQLiteContactGroupUpdateDelegate SqliteContactGroupUpdateHandler;
         public static event SQLiteInSMSUpdateDelegate SqliteInSMSUpdateHandler;
         public static event SQLiteOutSMSUpdateDelegate SqliteOutSMSUpdateHandler;
         public static event SQLiteRepetitiveSMSUpdateDelegate SqliteRepetitiveSMSUpdateHandler;

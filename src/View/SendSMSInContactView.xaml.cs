@@ -19,10 +19,10 @@ namespace BrineRex.View
             sendSMSInContactViewModel = new SendSMSInContactViewModel(nameAndPhonenumber);
             this.DataContext = sendSMSInContactViewModel;
             OnlineDeviceComBox.ItemsSource = sendSMSInContactViewModel.OnlineSpansList;
-            RepetiveSMSComBox.ItemsSource = sendSMSInContactViewModel.RepetitiveSMSList;
-            RepetiveSMSComBox.DisplayMemberPath = "Name";
+            RepetitiveSMSComBox.ItemsSource = sendSMSInContactViewModel.RepetitiveSMSList;
+            RepetitiveSMSComBox.DisplayMemberPath = "Name";
             // Shows each saved text by Name, while SelectedValue yields its Content for sending.
-            RepetiveSMSComBox.SelectedValuePath = "Content";
+            RepetitiveSMSComBox.SelectedValuePath = "Content";
         }
     }
 }

@@ -22,9 +22,9 @@ namespace BrineRex.View
             InitializeComponent();
             this.DataContext = sendSMSViewModel;
             OnlineDeviceComBox.ItemsSource = sendSMSViewModel.OnlineSpansList;
-            RepetiveSMSComBox.ItemsSource = SendSMSViewModel.RepetitiveSMSList;
-            RepetiveSMSComBox.DisplayMemberPath = "Name";
-            RepetiveSMSComBox.SelectedValuePath = "Content";
+            RepetitiveSMSComBox.ItemsSource = SendSMSViewModel.RepetitiveSMSList;
+            RepetitiveSMSComBox.DisplayMemberPath = "Name";
+            RepetitiveSMSComBox.SelectedValuePath = "Content";
             CountryCodeComBox.ItemsSource = sendSMSViewModel.countryCodeList;
             CountryCodeComBox.DisplayMemberPath = "CountryName";
             CountryCodeComBox.SelectedValuePath = "CountryCode";

@@ -21,19 +21,19 @@ namespace BrineRex.View
             DataContext = changePasswordViewModel;
         }
 
-        private void PasswordBox1_PasswordChanged(object sender, RoutedEventArgs e)
+        private void OldPasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((ChangePasswordViewModel)DataContext).OldPassword.Something = PasswordBox1.Password;
+            ((ChangePasswordViewModel)DataContext).OldPassword.Something = OldPasswordBox.Password;
         }
 
-        private void PasswordBox2_PasswordChanged(object sender, RoutedEventArgs e)
+        private void NewPasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((ChangePasswordViewModel)DataContext).NewPassword1.Something = PasswordBox2.Password;
+            ((ChangePasswordViewModel)DataContext).NewPassword1.Something = NewPasswordBox.Password;
         }
 
-        private void PasswordBox3_PasswordChanged(object sender, RoutedEventArgs e)
+        private void RepeatNewPasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((ChangePasswordViewModel)DataContext).NewPassword2.Something = PasswordBox3.Password;
+            ((ChangePasswordViewModel)DataContext).NewPassword2.Something = RepeatNewPasswordBox.Password;
         }
     }
 }

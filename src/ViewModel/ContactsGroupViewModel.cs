@@ -54,7 +54,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
         /// <summary>
         /// The header checkbox state: true or false when every row agrees, null when the rows are
         /// mixed or the page is empty.
@@ -138,7 +138,7 @@ namespace BrineRex.ViewModel
                     return true;
                 })
             };
-            GotopPageCommand = new CommandBase()
+            GotoPageCommand = new CommandBase()
             {
                 DoExecute = new Action<object>(DoOpenGotoPage),
                 DoCanExecute = new Func<object, bool>((o) =>

@@ -81,7 +81,7 @@ namespace BrineRex.ViewModel
             get; set;
         }
 
-        public CommandBase GotopPageCommand
+        public CommandBase GotoPageCommand
         {
             get; set;
         }
@@ -193,9 +193,9 @@ namespace BrineRex.ViewModel
                 return true;
             };
 
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = DoOpenGotoPage;
-            GotopPageCommand.DoCanExecute = o =>
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = DoOpenGotoPage;
+            GotoPageCommand.DoCanExecute = o =>
             {
                 return true;
             };

@@ -189,7 +189,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
         public CommandBase ReplySMSCommand { get; set; }
         /// <summary>
         /// The flag is static and set last, after all commands exist, so it reports whether any
@@ -247,9 +247,9 @@ namespace BrineRex.ViewModel
             LastPageCommand = new CommandBase();
             LastPageCommand.DoExecute = DoOpenLastPage;
             LastPageCommand.DoCanExecute = o => true;
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = DoOpenGotoPage;
-            GotopPageCommand.DoCanExecute = o => true;
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = DoOpenGotoPage;
+            GotoPageCommand.DoCanExecute = o => true;
             ReplySMSCommand = new CommandBase();
             ReplySMSCommand.DoExecute = DoReplySMS;
             ReplySMSCommand.DoCanExecute = o => true;

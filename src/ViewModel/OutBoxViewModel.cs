@@ -199,7 +199,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
 
         public int totalNo = 0;
 
@@ -256,9 +256,9 @@ namespace BrineRex.ViewModel
             LastPageCommand.DoCanExecute = delegate (object o) { return true; };
 
             //跳转页
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
-            GotopPageCommand.DoCanExecute = delegate (object o) { return true; };
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
+            GotoPageCommand.DoCanExecute = delegate (object o) { return true; };
         }
 
         //界面的数据与函数绑定

@@ -84,7 +84,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
 
 
         public int totalNo = 0;
@@ -122,9 +122,9 @@ namespace BrineRex.ViewModel
             LastPageCommand.DoCanExecute = o => true;
 
             //跳转页
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
-            GotopPageCommand.DoCanExecute = o => true;
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
+            GotoPageCommand.DoCanExecute = o => true;
 
             RepetitiveSMSList = new ObservableCollection<RepetitiveSMSModel>();
             currentPageNo = 1;

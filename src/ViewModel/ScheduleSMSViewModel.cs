@@ -120,7 +120,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
 
         public int totalNo = 0;
 
@@ -168,9 +168,9 @@ namespace BrineRex.ViewModel
             LastPageCommand.DoExecute = this.DoOpenLastPage;
             LastPageCommand.DoCanExecute = (o) => { return true; };
 
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = this.DoOpenGotoPage;
-            GotopPageCommand.DoCanExecute = (o) => { return true; };
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = this.DoOpenGotoPage;
+            GotoPageCommand.DoCanExecute = (o) => { return true; };
         }
 
         private static void SelectAll(bool select, IEnumerable<ScheduledSMSModel> scsms)

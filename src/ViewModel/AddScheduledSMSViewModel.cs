@@ -366,7 +366,7 @@ namespace BrineRex.ViewModel
             int.TryParse(span[0],out deviceId);
 
             string smsContent = smsModel.SMSContent;
-            string orignalSMSContent = smsModel.SMSContent;
+            string originalSMSContent = smsModel.SMSContent;
             string countryCode = string.Empty;
             string phoneNumber = phoneNumberModel.PhoneNumber;
             string hexString = string.Empty;
@@ -386,17 +386,17 @@ namespace BrineRex.ViewModel
                     }
                 }
             }
-            string phonenNumbers = string.Empty;
+            string phoneNumbers = string.Empty;
             for (int i=0;i< selectedPhoneNumbersList.Count;i++)
             {
                 if(i< selectedPhoneNumbersList.Count - 1)
                 {
-                    phonenNumbers += selectedPhoneNumbersList[i];
-                    phonenNumbers += ",";
+                    phoneNumbers += selectedPhoneNumbersList[i];
+                    phoneNumbers += ",";
                 }
                 else
                 {
-                    phonenNumbers += selectedPhoneNumbersList[i];
+                    phoneNumbers += selectedPhoneNumbersList[i];
                 }
             }
             TimeSpan Delay = TimeSpan.FromSeconds(sendRate);
@@ -420,7 +420,7 @@ namespace BrineRex.ViewModel
                 hexString += tmp;
             }
 
-            (int count,int id) = LocalDataAccess.GetInstance().SaveScheduledSMSInfo(deviceAndPort, phonenNumbers, orignalSMSContent, deviceId.ToString(), sendRate.ToString(), dt);
+            (int count,int id) = LocalDataAccess.GetInstance().SaveScheduledSMSInfo(deviceAndPort, phoneNumbers, originalSMSContent, deviceId.ToString(), sendRate.ToString(), dt);
             int Id = -1;
             if (id > 0)
                 Id = id;
@@ -428,13 +428,13 @@ namespace BrineRex.ViewModel
                 .SetJobData(new JobDataMap
                 {
                     new KeyValuePair<string,object>("sendRate",sendRate),
-                    new KeyValuePair<string,object>("originalContent",orignalSMSContent),
-                    new KeyValuePair<string,object>("content",orignalSMSContent),
+                    new KeyValuePair<string,object>("originalContent",originalSMSContent),
+                    new KeyValuePair<string,object>("content",originalSMSContent),
                     new KeyValuePair<string,object>("span",span[1]),
                     new KeyValuePair<string,object>("countryCode",countryCode),
 
                     new KeyValuePair<string,object>("hexString",hexString),
-                    new KeyValuePair<string,object>("phoneNumberList",phonenNumbers),
+                    new KeyValuePair<string,object>("phoneNumberList",phoneNumbers),
                     new KeyValuePair<string,object>("deviceId",deviceId),
                     new KeyValuePair<string,object>("deviceAndPort",deviceAndPort)
                 })

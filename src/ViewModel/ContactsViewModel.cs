@@ -283,7 +283,7 @@ namespace BrineRex.ViewModel
                     header = "Name\tPhoneNumber\tCompany\tPosition\tCode\tEmail\tAddress\tRemark";
                     sw.WriteLine(header);
 
-                    int successScound = 0;
+                    int successCount = 0;
                     foreach (ContactModel item in contacts)
                     {      //逐行添加
                         string tempRow = "";
@@ -292,12 +292,12 @@ namespace BrineRex.ViewModel
                             + "\t" + item.Address + "\t" + item.Remark;
 
                         sw.WriteLine(tempRow);
-                        successScound++;
+                        successCount++;
                     }
 
                     sw.Close();
                     stream.Close();
-                    string msg = "Export " + successScound.ToString() + " rows successfully!";
+                    string msg = "Export " + successCount.ToString() + " rows successfully!";
                     new MessageBoxWindow(msg).Show();
                 }
                 catch (Exception ex)
@@ -329,7 +329,7 @@ namespace BrineRex.ViewModel
                 try
                 {
                     contacts = LocalDataAccess.GetInstance().GetAllContactInfo();
-                    int successScound = 0;
+                    int successCount = 0;
                     using (XLWorkbook wbook = new XLWorkbook())
                     {
                         //创建表
@@ -359,14 +359,14 @@ namespace BrineRex.ViewModel
                             wsheet.Cell(row, 7).Value = item.Address;
                             wsheet.Cell(row, 8).Value = item.Remark;
                             row++;
-                            successScound++;
+                            successCount++;
                         }
                         //保存
                         wbook.SaveAs(path);
                     }
                     // The count covers rows written before SaveAs. If the save throws, the catch
                     // shows the exception instead and this message is skipped.
-                    string msg = "Export " + successScound.ToString() + " rows successfully!";
+                    string msg = "Export " + successCount.ToString() + " rows successfully!";
                     new MessageBoxWindow(msg).Show();
 
                 }

@@ -346,9 +346,9 @@ namespace BrineRex.ViewModel
                     msgviewlist = LocalDataAccess.GetInstance().SyncOutSMSToView();
 
                     var cnt = 0;
-                    using (var workboox = new XLWorkbook())
+                    using (var workbook = new XLWorkbook())
                     {
-                        var sheet = workboox.Worksheets.Add("sheet1");
+                        var sheet = workbook.Worksheets.Add("sheet1");
                         sheet.Cell(1, 1).Value = "Port";
                         sheet.Cell(1, 2).Value = "State";
                         sheet.Cell(1, 3).Value = "Receiver";
@@ -369,7 +369,7 @@ namespace BrineRex.ViewModel
                             index += 1;
                             cnt += 1;
                         }
-                        workboox.SaveAs(filepath);
+                        workbook.SaveAs(filepath);
                     }
 
                     //弹出提示信息：导出了多少行短信

@@ -151,7 +151,7 @@ namespace BrineRex.ViewModel
         public async void DoSendSMS(object o)
         {
             // Keeps the unencoded text to pass to SendSMS next to the encoded command.
-            string orignalSMSContent = sendSMSInSMSModel.SMSContent;
+            string originalSMSContent = sendSMSInSMSModel.SMSContent;
             var smsContent = sendSMSInSMSModel.SMSContent;
             var hexString = string.Empty;
 
@@ -196,7 +196,7 @@ namespace BrineRex.ViewModel
             // ends with a blank line ("\r\n\r\n").
             string smsCommand = "Action: smscommand\r\n" + "command: gsm send sms " + deviceAndPortsplit[1] + " " + numberSplit[numberSplit.Length - 1] + " \"%EF%BB%BF " + hexString + "\" 1\r\n\r\n";
 
-            await BrineRex.TCPStack.TCPClientFactory.GetInstance().SendSMS(deviceAndPort, numberSplit[numberSplit.Length - 1] ?? string.Empty, orignalSMSContent, deviceId, smsCommand);          
+            await BrineRex.TCPStack.TCPClientFactory.GetInstance().SendSMS(deviceAndPort, numberSplit[numberSplit.Length - 1] ?? string.Empty, originalSMSContent, deviceId, smsCommand);          
         }
     }
 }

@@ -260,7 +260,7 @@ namespace BrineRex.ViewModel
             int deviceId = 0;
             int.TryParse(span[0], out deviceId);
 
-            string orignalSMSContent = smsModel.SMSContent;
+            string originalSMSContent = smsModel.SMSContent;
             List<string> selectedPhoneNumbersList = new List<string>(ContactsTreeViewModel.SelectedNumberList);
             if (!string.IsNullOrEmpty(phoneNumberModel.PhoneNumber))
             {
@@ -280,14 +280,14 @@ namespace BrineRex.ViewModel
                 }
             }
 
-            string smsContent = ConvertStringToHex(orignalSMSContent, Encoding.UTF8);
+            string smsContent = ConvertStringToHex(originalSMSContent, Encoding.UTF8);
             string hexString = string.Empty;
             for (int i = 0; i < smsContent.Length; i += 2)
             {
                 hexString += "%" + smsContent.Substring(i, 2);
             }
 
-            await ScheduledSMSSender.SendToEach(selectedPhoneNumbersList, sendRate, countryCode, span[1], hexString, deviceAndPort, orignalSMSContent, deviceId);
+            await ScheduledSMSSender.SendToEach(selectedPhoneNumbersList, sendRate, countryCode, span[1], hexString, deviceAndPort, originalSMSContent, deviceId);
         }
 
         /// <summary>

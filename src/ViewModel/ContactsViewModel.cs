@@ -739,7 +739,7 @@ namespace BrineRex.ViewModel
                 {
                     currentPageNo--;
                 }
-                string phonel = "(";
+                string idList = "(";
                 // Walking backwards makes index 0 the last entry written, so it closes the list
                 // with ")" instead of ",".
                 for (int i = ContactList.Count - 1; i >= 0; i--)
@@ -747,43 +747,43 @@ namespace BrineRex.ViewModel
                     // With an empty list, the loop never runs and the string stays "(".
                     if (i != 0)
                     {
-                        phonel += ContactList[i].Id.ToString();
+                        idList += ContactList[i].Id.ToString();
                         LocalDataAccess.GetInstance().DeleteGroupingInfoForContact(ContactList[i].Id); //删除分组内与此联系人关联的联系人分组信息
-                        phonel += ",";
+                        idList += ",";
                     }
                     else
                     {
-                        phonel += ContactList[i].Id.ToString();
+                        idList += ContactList[i].Id.ToString();
                         LocalDataAccess.GetInstance().DeleteGroupingInfoForContact(ContactList[i].Id); //删除分组内与此联系人关联的联系人分组信息
-                        phonel += ")";
+                        idList += ")";
                     }
 
                 }
-                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(phonel);
+                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(idList);
 
 
             }
             else
             {
-                string phone = "(";
+                string idList = "(";
                 for (int i = ContactList.Count - 1; i >= 0; i--)
                 {
                     if (ContactList[i].IsSelected)
                     {
-                        phone += ContactList[i].Id.ToString();
+                        idList += ContactList[i].Id.ToString();
                         LocalDataAccess.GetInstance().DeleteGroupingInfoForContact(ContactList[i].Id); //删除分组内与此联系人关联的联系人分组信息
-                        phone += ",";
+                        idList += ",";
 
                     }
                 }
                 // With no selected rows, the string stays "(" and nothing is deleted.
-                string tempp = phone;
-                if (phone[phone.Length - 1] == ',')
+                string ids = idList;
+                if (idList[idList.Length - 1] == ',')
                 {
-                    tempp = phone.Substring(0, phone.Length - 1) + ")";
+                    ids = idList.Substring(0, idList.Length - 1) + ")";
                 }
-                if (tempp == "(") return;
-                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(tempp);
+                if (ids == "(") return;
+                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(ids);
             }
         }
 

@@ -39,7 +39,7 @@ namespace BrineRex.ViewModel
 
         public static string SelectState = "All";
 
-        private ObservableCollection<InboxSMSModel> _InSMSList;
+        private ObservableCollection<InboxSMSModel> _OutSMSList;
 
         private DateTime _StartDateTime;
         private DateTime _EndDateTime;
@@ -56,12 +56,12 @@ namespace BrineRex.ViewModel
 
         public ObservableCollection<InboxSMSModel> OutSMSList
         {
-            get { return _InSMSList; }
+            get { return _OutSMSList; }
             set
             {
-                if (_InSMSList != value)
+                if (_OutSMSList != value)
                 {
-                    _InSMSList = value;
+                    _OutSMSList = value;
                     DoNotify("OutSMSList");
                 }
 

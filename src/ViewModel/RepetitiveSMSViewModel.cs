@@ -65,12 +65,12 @@ namespace BrineRex.ViewModel
         /// 循环设置CheckBox为选中或为不选中
         /// </summary>
         /// <param name="select"></param>
-        /// <param name="groups"></param>
-        private static void SelectAll(bool select, IEnumerable<RepetitiveSMSModel> groups)
+        /// <param name="smsList"></param>
+        private static void SelectAll(bool select, IEnumerable<RepetitiveSMSModel> smsList)
         {
-            foreach (var group in groups)
+            foreach (var sms in smsList)
             {
-                group.IsSelected = select;
+                sms.IsSelected = select;
             }
         }
 

@@ -259,7 +259,7 @@ namespace BrineRex.ViewModel
         /// Writes tab-separated text into a file offered with an .xlsx extension. The command below
         /// is bound to DoExportExcel, not this method.
         /// </summary>
-        public void DoExportExcel2(object o)
+        public void DoExportTabSeparated(object o)
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Title = "Only Support Export All Contacts";

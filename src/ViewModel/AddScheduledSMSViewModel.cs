@@ -399,7 +399,6 @@ namespace BrineRex.ViewModel
                     phoneNumbers += selectedPhoneNumbersList[i];
                 }
             }
-            TimeSpan Delay = TimeSpan.FromSeconds(sendRate);
 
             if (!string.IsNullOrEmpty(SelectedCountryCode) && SelectedCountryCode != "null")
             {

@@ -81,7 +81,7 @@ namespace BrineRex.ViewModel
             get; set;
         }
 
-        public CommandBase GotopPageCommand
+        public CommandBase GotoPageCommand
         {
             get; set;
         }
@@ -193,9 +193,9 @@ namespace BrineRex.ViewModel
                 return true;
             };
 
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = DoOpenGotoPage;
-            GotopPageCommand.DoCanExecute = o =>
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = DoOpenGotoPage;
+            GotoPageCommand.DoCanExecute = o =>
             {
                 return true;
             };
@@ -259,7 +259,7 @@ namespace BrineRex.ViewModel
         /// Writes tab-separated text into a file offered with an .xlsx extension. The command below
         /// is bound to DoExportExcel, not this method.
         /// </summary>
-        public void DoExportExcel2(object o)
+        public void DoExportTabSeparated(object o)
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Title = "Only Support Export All Contacts";
@@ -283,7 +283,7 @@ namespace BrineRex.ViewModel
                     header = "Name\tPhoneNumber\tCompany\tPosition\tCode\tEmail\tAddress\tRemark";
                     sw.WriteLine(header);
 
-                    int successScound = 0;
+                    int successCount = 0;
                     foreach (ContactModel item in contacts)
                     {      //逐行添加
                         string tempRow = "";
@@ -292,12 +292,12 @@ namespace BrineRex.ViewModel
                             + "\t" + item.Address + "\t" + item.Remark;
 
                         sw.WriteLine(tempRow);
-                        successScound++;
+                        successCount++;
                     }
 
                     sw.Close();
                     stream.Close();
-                    string msg = "Export " + successScound.ToString() + " rows successfully!";
+                    string msg = "Export " + successCount.ToString() + " rows successfully!";
                     new MessageBoxWindow(msg).Show();
                 }
                 catch (Exception ex)
@@ -329,7 +329,7 @@ namespace BrineRex.ViewModel
                 try
                 {
                     contacts = LocalDataAccess.GetInstance().GetAllContactInfo();
-                    int successScound = 0;
+                    int successCount = 0;
                     using (XLWorkbook wbook = new XLWorkbook())
                     {
                         //创建表
@@ -359,14 +359,14 @@ namespace BrineRex.ViewModel
                             wsheet.Cell(row, 7).Value = item.Address;
                             wsheet.Cell(row, 8).Value = item.Remark;
                             row++;
-                            successScound++;
+                            successCount++;
                         }
                         //保存
                         wbook.SaveAs(path);
                     }
                     // The count covers rows written before SaveAs. If the save throws, the catch
                     // shows the exception instead and this message is skipped.
-                    string msg = "Export " + successScound.ToString() + " rows successfully!";
+                    string msg = "Export " + successCount.ToString() + " rows successfully!";
                     new MessageBoxWindow(msg).Show();
 
                 }
@@ -739,7 +739,7 @@ namespace BrineRex.ViewModel
                 {
                     currentPageNo--;
                 }
-                string phonel = "(";
+                string idList = "(";
                 // Walking backwards makes index 0 the last entry written, so it closes the list
                 // with ")" instead of ",".
                 for (int i = ContactList.Count - 1; i >= 0; i--)
@@ -747,43 +747,43 @@ namespace BrineRex.ViewModel
                     // With an empty list, the loop never runs and the string stays "(".
                     if (i != 0)
                     {
-                        phonel += ContactList[i].Id.ToString();
+                        idList += ContactList[i].Id.ToString();
                         LocalDataAccess.GetInstance().DeleteGroupingInfoForContact(ContactList[i].Id); //删除分组内与此联系人关联的联系人分组信息
-                        phonel += ",";
+                        idList += ",";
                     }
                     else
                     {
-                        phonel += ContactList[i].Id.ToString();
+                        idList += ContactList[i].Id.ToString();
                         LocalDataAccess.GetInstance().DeleteGroupingInfoForContact(ContactList[i].Id); //删除分组内与此联系人关联的联系人分组信息
-                        phonel += ")";
+                        idList += ")";
                     }
 
                 }
-                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(phonel);
+                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(idList);
 
 
             }
             else
             {
-                string phone = "(";
+                string idList = "(";
                 for (int i = ContactList.Count - 1; i >= 0; i--)
                 {
                     if (ContactList[i].IsSelected)
                     {
-                        phone += ContactList[i].Id.ToString();
+                        idList += ContactList[i].Id.ToString();
                         LocalDataAccess.GetInstance().DeleteGroupingInfoForContact(ContactList[i].Id); //删除分组内与此联系人关联的联系人分组信息
-                        phone += ",";
+                        idList += ",";
 
                     }
                 }
                 // With no selected rows, the string stays "(" and nothing is deleted.
-                string tempp = phone;
-                if (phone[phone.Length - 1] == ',')
+                string ids = idList;
+                if (idList[idList.Length - 1] == ',')
                 {
-                    tempp = phone.Substring(0, phone.Length - 1) + ")";
+                    ids = idList.Substring(0, idList.Length - 1) + ")";
                 }
-                if (tempp == "(") return;
-                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(tempp);
+                if (ids == "(") return;
+                LocalDataAccess.GetInstance().DeleteSomeSelectedContactInfo(ids);
             }
         }
 

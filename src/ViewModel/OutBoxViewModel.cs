@@ -39,7 +39,7 @@ namespace BrineRex.ViewModel
 
         public static string SelectState = "All";
 
-        private ObservableCollection<InboxSMSModel> _InSMSList;
+        private ObservableCollection<InboxSMSModel> _OutSMSList;
 
         private DateTime _StartDateTime;
         private DateTime _EndDateTime;
@@ -56,12 +56,12 @@ namespace BrineRex.ViewModel
 
         public ObservableCollection<InboxSMSModel> OutSMSList
         {
-            get { return _InSMSList; }
+            get { return _OutSMSList; }
             set
             {
-                if (_InSMSList != value)
+                if (_OutSMSList != value)
                 {
-                    _InSMSList = value;
+                    _OutSMSList = value;
                     DoNotify("OutSMSList");
                 }
 
@@ -199,7 +199,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
 
         public int totalNo = 0;
 
@@ -256,9 +256,9 @@ namespace BrineRex.ViewModel
             LastPageCommand.DoCanExecute = delegate (object o) { return true; };
 
             //跳转页
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
-            GotopPageCommand.DoCanExecute = delegate (object o) { return true; };
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
+            GotoPageCommand.DoCanExecute = delegate (object o) { return true; };
         }
 
         //界面的数据与函数绑定
@@ -346,9 +346,9 @@ namespace BrineRex.ViewModel
                     msgviewlist = LocalDataAccess.GetInstance().SyncOutSMSToView();
 
                     var cnt = 0;
-                    using (var workboox = new XLWorkbook())
+                    using (var workbook = new XLWorkbook())
                     {
-                        var sheet = workboox.Worksheets.Add("sheet1");
+                        var sheet = workbook.Worksheets.Add("sheet1");
                         sheet.Cell(1, 1).Value = "Port";
                         sheet.Cell(1, 2).Value = "State";
                         sheet.Cell(1, 3).Value = "Receiver";
@@ -369,7 +369,7 @@ namespace BrineRex.ViewModel
                             index += 1;
                             cnt += 1;
                         }
-                        workboox.SaveAs(filepath);
+                        workbook.SaveAs(filepath);
                     }
 
                     //弹出提示信息：导出了多少行短信

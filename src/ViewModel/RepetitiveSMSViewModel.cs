@@ -65,12 +65,12 @@ namespace BrineRex.ViewModel
         /// 循环设置CheckBox为选中或为不选中
         /// </summary>
         /// <param name="select"></param>
-        /// <param name="groups"></param>
-        private static void SelectAll(bool select, IEnumerable<RepetitiveSMSModel> groups)
+        /// <param name="smsList"></param>
+        private static void SelectAll(bool select, IEnumerable<RepetitiveSMSModel> smsList)
         {
-            foreach (var group in groups)
+            foreach (var sms in smsList)
             {
-                group.IsSelected = select;
+                sms.IsSelected = select;
             }
         }
 
@@ -84,7 +84,7 @@ namespace BrineRex.ViewModel
         public CommandBase PreviousPageCommand { get; set; }
         public CommandBase NextPageCommand { get; set; }
         public CommandBase LastPageCommand { get; set; }
-        public CommandBase GotopPageCommand { get; set; }
+        public CommandBase GotoPageCommand { get; set; }
 
 
         public int totalNo = 0;
@@ -122,9 +122,9 @@ namespace BrineRex.ViewModel
             LastPageCommand.DoCanExecute = o => true;
 
             //跳转页
-            GotopPageCommand = new CommandBase();
-            GotopPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
-            GotopPageCommand.DoCanExecute = o => true;
+            GotoPageCommand = new CommandBase();
+            GotoPageCommand.DoExecute = new Action<object>(DoOpenGotoPage);
+            GotoPageCommand.DoCanExecute = o => true;
 
             RepetitiveSMSList = new ObservableCollection<RepetitiveSMSModel>();
             currentPageNo = 1;

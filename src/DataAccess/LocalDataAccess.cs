@@ -2199,7 +2199,7 @@ namespace BrineRex.DataAccess
         /// Returns every inbox row, newest first, with no paging. The time column is formatted with
         /// the current culture.
         /// </summary>
-        public ObservableCollection<InboxSMSModel> SyncSMSnfoToView()
+        public ObservableCollection<InboxSMSModel> SyncSMSInfoToView()
         {
             ObservableCollection<InboxSMSModel> modelCollection = new ObservableCollection<InboxSMSModel>();
             try

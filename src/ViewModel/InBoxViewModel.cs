@@ -363,7 +363,7 @@ namespace BrineRex.ViewModel
 
                     // The export reads the whole inbox from storage, not just the filtered page on
                     // screen.
-                    InSMSList = LocalDataAccess.GetInstance().SyncSMSnfoToView();
+                    InSMSList = LocalDataAccess.GetInstance().SyncSMSInfoToView();
 
                     int exportRowNo = 0;
                     using (var workbook = new ClosedXML.Excel.XLWorkbook())

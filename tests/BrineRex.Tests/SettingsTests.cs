@@ -56,7 +56,7 @@ namespace BrineRex.Tests
 
             // What DoEmptyInBox runs, without its dialog.
             Assert.True(db.DeleteAllInSMS() >= 1);
-            Assert.Empty(db.SyncSMSnfoToView());
+            Assert.Empty(db.SyncSMSInfoToView());
         }
     }
 }

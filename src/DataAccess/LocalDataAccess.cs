@@ -764,7 +764,7 @@ namespace BrineRex.DataAccess
         /// This is the same paging as SyncContactInfoToView, but the totals are computed and then
         /// discarded, for callers that only need the rows.
         /// </summary>
-        public ObservableCollection<ContactModel> SyncContactInfoToView2(int pageNo)
+        public ObservableCollection<ContactModel> SyncContactInfoPageToView(int pageNo)
         {
             int totalPage = 0;
             int totalNo = 0;

@@ -557,7 +557,7 @@ namespace BrineRex.ViewModel
                 // This path does not refresh totalPageNo, so the pager keeps the count from the
                 // last search or full load.
                 ContactList = LocalDataAccess
-               .GetInstance().SyncContactInfoToView2(1);
+               .GetInstance().SyncContactInfoPageToView(1);
 
                 currentPageNo = 1;
                 changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
@@ -581,7 +581,7 @@ namespace BrineRex.ViewModel
                 {
                     
                     ContactList = LocalDataAccess
-                   .GetInstance().SyncContactInfoToView2(currentPageNo - 1);
+                   .GetInstance().SyncContactInfoPageToView(currentPageNo - 1);
                     currentPageNo--;
 
                     changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
@@ -612,7 +612,7 @@ namespace BrineRex.ViewModel
                 {
                     
                     ContactList = LocalDataAccess
-                   .GetInstance().SyncContactInfoToView2(currentPageNo + 1);
+                   .GetInstance().SyncContactInfoPageToView(currentPageNo + 1);
                     currentPageNo++;
                     changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                 }
@@ -639,7 +639,7 @@ namespace BrineRex.ViewModel
                 currentPageNo = totalPageNo;
                 
                 ContactList = LocalDataAccess
-               .GetInstance().SyncContactInfoToView2(totalPageNo);
+               .GetInstance().SyncContactInfoPageToView(totalPageNo);
                 changePagemodel.PageSize = totalPageNo.ToString() + "/" + totalPageNo.ToString();
 
             }
@@ -671,7 +671,7 @@ namespace BrineRex.ViewModel
                         currentPageNo = pageNo;
                         changePagemodel.PageSize = currentPageNo.ToString() + "/" + totalPageNo.ToString();
                         ContactList = LocalDataAccess
-                       .GetInstance().SyncContactInfoToView2(pageNo);
+                       .GetInstance().SyncContactInfoPageToView(pageNo);
 
                     }
                     else

@@ -401,7 +401,7 @@ namespace BrineRex.TCPStack
                     if (!PingStatus)
                     {
                         LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(TCPClientID, "Timeout");
-                        TCPClientFactory.GetInstance().Removeclient(TCPClientID);
+                        TCPClientFactory.GetInstance().RemoveClient(TCPClientID);
                         PingActionId = 0;
                         break;
                     }
@@ -413,7 +413,7 @@ namespace BrineRex.TCPStack
                 catch
                 {
                     LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(TCPClientID, "Timeout");
-                    TCPClientFactory.GetInstance().Removeclient(TCPClientID);
+                    TCPClientFactory.GetInstance().RemoveClient(TCPClientID);
                     PingActionId = 0;
                     break;
                 }
@@ -459,7 +459,7 @@ namespace BrineRex.TCPStack
             catch
             {
                 LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(this.TCPClientID, "Timeout");
-                TCPClientFactory.GetInstance().Removeclient(this.TCPClientID);
+                TCPClientFactory.GetInstance().RemoveClient(this.TCPClientID);
                 Dispose();
             }
         }

@@ -76,7 +76,7 @@ namespace BrineRex.TCPStack
         /// Removes and disposes the client for this device and refreshes the span list shown for
         /// sending.
         /// </summary>
-        public async Task Removeclient(int deviceId)
+        public async Task RemoveClient(int deviceId)
         {
             await Task.Run(() =>
             {

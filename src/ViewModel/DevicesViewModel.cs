@@ -152,7 +152,7 @@ namespace BrineRex.ViewModel
                 {
                     if (DeviceList[i].IsSelected)
                     {
-                        TCPClientFactory.GetInstance().Removeclient(DeviceList[i].DeviceID);
+                        TCPClientFactory.GetInstance().RemoveClient(DeviceList[i].DeviceID);
                     }
                 }
 
@@ -166,7 +166,7 @@ namespace BrineRex.ViewModel
                 {
                     if (DeviceList[i].IsSelected)
                     {
-                        TCPClientFactory.GetInstance().Removeclient(DeviceList[i].DeviceID);
+                        TCPClientFactory.GetInstance().RemoveClient(DeviceList[i].DeviceID);
                         LocalDataAccess.GetInstance().DeleteSelectedDeviceInfo(DeviceList[i].DeviceID);
                     }
 
@@ -240,7 +240,7 @@ namespace BrineRex.ViewModel
             }
             else if (LocalDataAccess.GetInstance().GetDeviceConnectStatusById(deviceID) == "Connected")
             {
-                TCPClientFactory.GetInstance().Removeclient(deviceID);
+                TCPClientFactory.GetInstance().RemoveClient(deviceID);
                 LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(deviceID, "Disconnected");
             }
 

@@ -63,7 +63,7 @@ namespace BrineRex.ViewModel
 
             // The old client is removed and awaited before the status is set and the new client is
             // added. This way only one client per device id exists at a time.
-            await TCPStack.TCPClientFactory.GetInstance().Removeclient(DeviceID); 
+            await TCPStack.TCPClientFactory.GetInstance().RemoveClient(DeviceID); 
             LocalDataAccess.GetInstance().UpdateDeviceConnectStatus(DeviceID, "Connecting");
             TCPStack.TCPClientFactory.GetInstance().AddClient(DeviceID, editDeviceModel.DeviceIP, editDeviceModel.DevicePort, logininfo);
 

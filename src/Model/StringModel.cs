@@ -4,15 +4,15 @@ namespace BrineRex.Model
 {
     public class StringModel : NotifyBase
     {
-        private string _Something;
-        public string Something
+        private string _Text;
+        public string Text
         {
-            get { return _Something; }
+            get { return _Text; }
             set
             {
-                if (_Something == value) return;
-                _Something = value;
-                DoNotify("Something");
+                if (_Text == value) return;
+                _Text = value;
+                DoNotify("Text");
             }
         }
     }

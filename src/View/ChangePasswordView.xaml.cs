@@ -23,17 +23,17 @@ namespace BrineRex.View
 
         private void OldPasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((ChangePasswordViewModel)DataContext).OldPassword.Something = OldPasswordBox.Password;
+            ((ChangePasswordViewModel)DataContext).OldPassword.Text = OldPasswordBox.Password;
         }
 
         private void NewPasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((ChangePasswordViewModel)DataContext).NewPassword1.Something = NewPasswordBox.Password;
+            ((ChangePasswordViewModel)DataContext).NewPassword1.Text = NewPasswordBox.Password;
         }
 
         private void RepeatNewPasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((ChangePasswordViewModel)DataContext).NewPassword2.Something = RepeatNewPasswordBox.Password;
+            ((ChangePasswordViewModel)DataContext).NewPassword2.Text = RepeatNewPasswordBox.Password;
         }
     }
 }

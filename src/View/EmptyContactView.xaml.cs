@@ -23,7 +23,7 @@ namespace BrineRex.View
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((EmptyContactViewModel)DataContext).OldPassword.Something = PasswordBox.Password;
+            ((EmptyContactViewModel)DataContext).OldPassword.Text = PasswordBox.Password;
         }
     }
 }

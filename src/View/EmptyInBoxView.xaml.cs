@@ -23,7 +23,7 @@ namespace BrineRex.View
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((EmptyInBoxViewModel)DataContext).OldPassword.Something = PasswordBox.Password;
+            ((EmptyInBoxViewModel)DataContext).OldPassword.Text = PasswordBox.Password;
         }
     }
 }

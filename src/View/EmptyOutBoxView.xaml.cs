@@ -23,7 +23,7 @@ namespace BrineRex.View
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            ((EmptyOutBoxViewModel)DataContext).OldPassword.Something = PasswordBox.Password;
+            ((EmptyOutBoxViewModel)DataContext).OldPassword.Text = PasswordBox.Password;
         }
     }
 }

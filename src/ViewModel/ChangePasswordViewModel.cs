@@ -61,7 +61,7 @@ namespace BrineRex.ViewModel
         public void DoChangePassword(object o)
         {
 
-            LocalDataAccess.GetInstance().UpdatePassword(NewPassword1.Something);
+            LocalDataAccess.GetInstance().UpdatePassword(NewPassword1.Text);
             
             // to close dialog
             DialogHost.GetInstance("RootDialog").InternalClose(true);
@@ -69,22 +69,22 @@ namespace BrineRex.ViewModel
 
         public bool DoCanChangePassword(object o)
         {
-            if(string.IsNullOrEmpty(OldPassword.Something) || string.IsNullOrEmpty(NewPassword1.Something) || string.IsNullOrEmpty(NewPassword2.Something))
+            if(string.IsNullOrEmpty(OldPassword.Text) || string.IsNullOrEmpty(NewPassword1.Text) || string.IsNullOrEmpty(NewPassword2.Text))
             {
-                this.ErrorMsg.Something = " ";
+                this.ErrorMsg.Text = " ";
                 return false;
             }
-            if(OldPassword.Something != CorrectPassword)
+            if(OldPassword.Text != CorrectPassword)
             {
-                this.ErrorMsg.Something = "Incorrect Password!";
+                this.ErrorMsg.Text = "Incorrect Password!";
                 return false;
             }
-            if (NewPassword1.Something != NewPassword2.Something)
+            if (NewPassword1.Text != NewPassword2.Text)
             {
-                this.ErrorMsg.Something = "New passwords input are inconsistent";
+                this.ErrorMsg.Text = "New passwords input are inconsistent";
                 return false;
             }
-            this.ErrorMsg.Something = " ";
+            this.ErrorMsg.Text = " ";
             return true;
         }
 

@@ -41,19 +41,19 @@ namespace BrineRex.ViewModel
         public bool DoCanEmptyOutBox(object o)
         {
 
-            if (string.IsNullOrEmpty(OldPassword.Something))
+            if (string.IsNullOrEmpty(OldPassword.Text))
             {
-                ErrorMsg.Something = "";
+                ErrorMsg.Text = "";
                 return false;
             }
-            else if (OldPassword.Something != CorrectPassword)
+            else if (OldPassword.Text != CorrectPassword)
             {
-                ErrorMsg.Something = "Incorrect Password!";
+                ErrorMsg.Text = "Incorrect Password!";
                 return false;
             }
             else
             {
-                ErrorMsg.Something = "";
+                ErrorMsg.Text = "";
                 return true;
             }
         }

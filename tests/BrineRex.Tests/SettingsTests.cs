@@ -16,20 +16,20 @@ namespace BrineRex.Tests
             try
             {
                 ChangePasswordViewModel vm = new ChangePasswordViewModel();
-                vm.OldPassword.Something = current + "wrong";
-                vm.NewPassword1.Something = "n3w";
-                vm.NewPassword2.Something = "n3w";
+                vm.OldPassword.Text = current + "wrong";
+                vm.NewPassword1.Text = "n3w";
+                vm.NewPassword2.Text = "n3w";
                 Assert.False(vm.ChangePasswordCommand.CanExecute(null));
-                Assert.Equal("Incorrect Password!", vm.ErrorMsg.Something);
-                vm.OldPassword.Something = current;
-                vm.NewPassword2.Something = "other";
+                Assert.Equal("Incorrect Password!", vm.ErrorMsg.Text);
+                vm.OldPassword.Text = current;
+                vm.NewPassword2.Text = "other";
                 Assert.False(vm.ChangePasswordCommand.CanExecute(null));
-                Assert.Equal("New passwords input are inconsistent", vm.ErrorMsg.Something);
-                vm.NewPassword2.Something = "n3w";
+                Assert.Equal("New passwords input are inconsistent", vm.ErrorMsg.Text);
+                vm.NewPassword2.Text = "n3w";
                 Assert.True(vm.ChangePasswordCommand.CanExecute(null));
 
                 // What DoChangePassword stores, without its dialog.
-                db.UpdatePassword(vm.NewPassword1.Something);
+                db.UpdatePassword(vm.NewPassword1.Text);
                 Assert.Equal(1, db.CheckUserInfo("admin", "n3w").Item2);
                 Assert.Equal(-1, db.CheckUserInfo("admin", current).Item2);
                 Assert.Equal("n3w", new EmptyInBoxViewModel().CorrectPassword);
@@ -47,12 +47,12 @@ namespace BrineRex.Tests
             db.SaveInSMSInfo("1-1", "3001", "to be emptied", "false", DateTime.Now);
             EmptyInBoxViewModel vm = new EmptyInBoxViewModel();
             Assert.False(vm.EmptyInBoxCommand.CanExecute(null));
-            vm.OldPassword.Something = db.GetPassword() + "x";
+            vm.OldPassword.Text = db.GetPassword() + "x";
             Assert.False(vm.EmptyInBoxCommand.CanExecute(null));
-            Assert.Equal("Incorrect Password!", vm.ErrorMsg.Something);
-            vm.OldPassword.Something = db.GetPassword();
+            Assert.Equal("Incorrect Password!", vm.ErrorMsg.Text);
+            vm.OldPassword.Text = db.GetPassword();
             Assert.True(vm.EmptyInBoxCommand.CanExecute(null));
-            Assert.Equal("", vm.ErrorMsg.Something);
+            Assert.Equal("", vm.ErrorMsg.Text);
 
             // What DoEmptyInBox runs, without its dialog.
             Assert.True(db.DeleteAllInSMS() >= 1);
